@@ -1,0 +1,17 @@
+using UnityEngine;
+using System.Collections;
+
+public class DestroyUnit : MonoBehaviour {
+	public Animator anim;
+	
+	void OnEnable () {
+		StartCoroutine (destroy ());
+	}
+
+	IEnumerator destroy(){
+		if (anim != null) {
+			yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length);
+			this.gameObject.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ShovelClick : MonoBehaviour {
+
+	void OnTriggerEnter2D (Collider2D other) {
+       if(other.gameObject.tag == "Turtle")
+       {
+
+       }
+    }
+}

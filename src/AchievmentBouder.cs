@@ -50,7 +50,7 @@ public class AchievmentBouder : MonoBehaviour {
 		if (PlayerPrefs.GetInt (transform.gameObject.name + DataString.DONE) == 0) {
 			if (MenuController.tutcount == 35) {
 				if (gameObject.name == "I am Beginer") {
-					SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+					SoundController.instance.PlaySound(soundGame.buttonClick);
 					PlayerPrefs.SetInt (transform.gameObject.name + DataString.DONE, 1);
 					PlayerPrefs.SetInt (nameReward, PlayerPrefs.GetInt (nameReward) + int.Parse (rewardText.text));
 					doneImg.SetActive (true);
@@ -64,7 +64,7 @@ public class AchievmentBouder : MonoBehaviour {
 					MenuController.mc.DisplayComponent();
 				}
 			} else if(MenuController.tutcount >= 100){
-				SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+				SoundController.instance.PlaySound(soundGame.buttonClick);
 				PlayerPrefs.SetInt (transform.gameObject.name + DataString.DONE, 1);
 				PlayerPrefs.SetInt (nameReward, PlayerPrefs.GetInt (nameReward) + int.Parse (rewardText.text));
 				doneImg.SetActive (true);

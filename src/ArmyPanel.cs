@@ -113,14 +113,14 @@ public class ArmyPanel : MonoBehaviour {
     {
         if (MenuController.tutcount >= 100)
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             current = _current;
             Display();
         }
         else 
         if (MenuController.tutcount == 19)
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             current = 1;
             Display();
             MenuController.mc.DisableTut(8);
@@ -241,7 +241,7 @@ public class ArmyPanel : MonoBehaviour {
         // Index 0 is the yes button on the confirm dialog. Any other index only closes it.
         if (index == 0)//yes
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             // Charges diamondUnlock, not price. This is the fallback shown when a coin-priced unit
             // cannot be afforded with coins.
             if (PlayerPrefs.GetInt(DataString.DIAMOND) >= armys[current].diamondUnlock)
@@ -264,7 +264,7 @@ public class ArmyPanel : MonoBehaviour {
         }
         else
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             UnlockByDiamondPanel.SetActive(false);
         }
     }
@@ -316,7 +316,7 @@ public class ArmyPanel : MonoBehaviour {
         {
             if (_material == 2)
             {
-                SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                SoundController.instance.PlaySound(soundGame.buttonClick);
                 MenuController.tutcount = 23;
                 nameMaterial = materials[_material].name;
                 selectMaterialImg.transform.position = materials[_material].transform.position;
@@ -329,7 +329,7 @@ public class ArmyPanel : MonoBehaviour {
         else
         if (MenuController.tutcount >= 100)
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             // Indices 0, 1 and 2 match the bronze, silver and gold order of materials. Any other
             // index keeps the previous cer and fails on materials[_material].
             if (_material == 0)
@@ -353,7 +353,7 @@ public class ArmyPanel : MonoBehaviour {
     {
         if (MenuController.tutcount == 25)
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             UpgradePanel.SetActive(false);
             MenuController.tutcount = 26;
             MenuController.mc.DisableTut(12);
@@ -363,7 +363,7 @@ public class ArmyPanel : MonoBehaviour {
         else
         if (MenuController.tutcount >= 100)
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             UpgradePanel.SetActive(false);
             Display();
         }
@@ -381,7 +381,7 @@ public class ArmyPanel : MonoBehaviour {
             {
                 if (MenuController.tutcount == 23)
                 {
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     // Tutorial upgrade: always levels up and charges the same costs as a normal
                     // upgrade.
                     PlayerPrefs.SetInt(armys[current].name + DataString.LEVEL, PlayerPrefs.GetInt(armys[current].name + DataString.LEVEL) +1);
@@ -398,7 +398,7 @@ public class ArmyPanel : MonoBehaviour {
                 else
                     if (MenuController.tutcount >= 100)
                 {
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     ran = UnityEngine.Random.Range(0, 100);
                     // Range(0, 100) gives 0 to 99 and the check is <=, so success is cer + 1 out
                     // of 100, e.g. cer 10 gives 11%.
@@ -429,7 +429,7 @@ public class ArmyPanel : MonoBehaviour {
         {
             if (!effectUpgrade.activeSelf && !MenuController.mc.warningtextobject.activeSelf)
             {
-                SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                SoundController.instance.PlaySound(soundGame.buttonClick);
                 MenuController.mc.Displaywarning(DataString.MAX, displayArmysInUpgradeTable[current].transform.position);
             }
         }
@@ -438,7 +438,7 @@ public class ArmyPanel : MonoBehaviour {
         {
             if (!effectUpgrade.activeSelf && !MenuController.mc.warningtextobject.activeSelf)
             {
-                SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                SoundController.instance.PlaySound(soundGame.buttonClick);
                 MenuController.mc.Displaywarning(DataString.NOTENOUGH, displayArmysInUpgradeTable[current].transform.position);
             }
         }
@@ -457,7 +457,7 @@ public class ArmyPanel : MonoBehaviour {
                     {
                         if (MenuController.tutcount == 16)
                         {
-                            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                            SoundController.instance.PlaySound(soundGame.buttonClick);
                             PlayerPrefs.SetInt(DataString.COIN, PlayerPrefs.GetInt(DataString.COIN) - armys[current].price);
                             PlayerPrefs.SetInt(armys[current].name + DataString.UNLOCK, 1);
                             PlayerPrefs.SetInt(armys[current].name + DataString.LEVEL, 1);
@@ -472,7 +472,7 @@ public class ArmyPanel : MonoBehaviour {
                         else
                         if (MenuController.tutcount >= 100)
                         {
-                            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                            SoundController.instance.PlaySound(soundGame.buttonClick);
                             PlayerPrefs.SetInt(DataString.COIN, PlayerPrefs.GetInt(DataString.COIN) - armys[current].price);
                             PlayerPrefs.SetInt(armys[current].name + DataString.UNLOCK, 1);
                             PlayerPrefs.SetInt(armys[current].name + DataString.LEVEL, 1);
@@ -485,7 +485,7 @@ public class ArmyPanel : MonoBehaviour {
                     }
                     else
                     {
-                        SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                        SoundController.instance.PlaySound(soundGame.buttonClick);
                         UnlockByDiamondPanel.transform.GetChild(0).GetChild(1).GetComponent<Image>().sprite = armys[current].myImg.sprite;
                         UnlockByDiamondPanel.transform.GetChild(0).GetChild(2).GetChild(0).GetComponent<Text>().text =string.Empty+ armys[current].diamondUnlock;
                         UnlockByDiamondPanel.SetActive(true);
@@ -495,7 +495,7 @@ public class ArmyPanel : MonoBehaviour {
                 // here, but coinOrdiamond 0 skips it.
                 if(armys[current].coinOrdiamond == 1)
                 {
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     // Diamond-priced units use price as the diamond cost, not diamondUnlock.
                     if (PlayerPrefs.GetInt(DataString.DIAMOND) >= armys[current].price)
                     {
@@ -516,7 +516,7 @@ public class ArmyPanel : MonoBehaviour {
             }
             else
             {
-                SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                SoundController.instance.PlaySound(soundGame.buttonClick);
                 if (armys[current].levelrequireUnlock != 1000)
                     MenuController.mc.Displaywarning("YOU MUST PASS " + armys[current].levelrequireUnlock + " TO UNLOCK", Vector2.zero);
                 else
@@ -528,7 +528,7 @@ public class ArmyPanel : MonoBehaviour {
         {
             if (MenuController.tutcount == 20)
             {
-                SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                SoundController.instance.PlaySound(soundGame.buttonClick);
                 // Tutorial opens the table on gold with cer 0. DisplayUpgradeTable then shows
                 // gold's 50%.
                 nameMaterial = DataString.GOLD;
@@ -551,7 +551,7 @@ public class ArmyPanel : MonoBehaviour {
             else
             if (MenuController.tutcount >= 100)
             {
-                SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                SoundController.instance.PlaySound(soundGame.buttonClick);
                 nameMaterial = DataString.BRONZE;
                 // Level × 10, e.g. 30 at level 3, but DisplayUpgradeTable called below replaces it
                 // with bronze's 10.
@@ -574,7 +574,7 @@ public class ArmyPanel : MonoBehaviour {
     {
         if (MenuController.tutcount >= 100)
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             if (armys[current].myImg.color == Color.white)
             {
                 // At most 6 units in the roster. Tapping a unit already in it removes it, and a
@@ -605,7 +605,7 @@ public class ArmyPanel : MonoBehaviour {
         else
         if (MenuController.tutcount == 17)
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             MenuController.tutcount = 18;
             MenuController.mc.DisableTut(19);
             // Tutorial step 17 adds the unit without the size or duplicate checks.

@@ -15,7 +15,7 @@ public class IAPBouder : MonoBehaviour {
 		}
 	}
 	public void Select(string name){
-		SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+		SoundController.instance.PlaySound(soundGame.buttonClick);
 		if (MenuController.mc.iapPanel.currentTab == 1) {
 			MenuController.iapB = this;
 			MenuController.currentPack = int.Parse(name);

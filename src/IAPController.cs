@@ -28,11 +28,11 @@ public class IAPController : MonoBehaviour {
 		Tabs [currentTab].SetActive(true);
 	}
 	public void CloseIAP(){
-		SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+		SoundController.instance.PlaySound(soundGame.buttonClick);
 		gameObject.SetActive (false);
 	}
 	public void ChangeTab(int i){
-		SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+		SoundController.instance.PlaySound(soundGame.buttonClick);
 		currentTab = i;
 		DisPlay ();
 	}
@@ -47,7 +47,7 @@ public class IAPController : MonoBehaviour {
 	}
 
 	public void ConfirmBtn(){
-		SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+		SoundController.instance.PlaySound(soundGame.buttonClick);
 		if (PlayerPrefs.GetInt (DataString.DIAMOND) >= price) {
 			PlayerPrefs.SetInt(DataString.DIAMOND,PlayerPrefs.GetInt(DataString.DIAMOND) - price);
 			PlayerPrefs.SetInt(name,PlayerPrefs.GetInt(name) + number);
@@ -62,7 +62,7 @@ public class IAPController : MonoBehaviour {
 		confirmPanel.SetActive(false);
 	}
 	public void CloseConfirmPanel(){
-		SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+		SoundController.instance.PlaySound(soundGame.buttonClick);
 		confirmPanel.SetActive(false);
 	}
 }

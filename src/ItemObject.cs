@@ -63,7 +63,7 @@ public class ItemObject : MonoBehaviour {
     {
         if (MenuController.tutcount >= 100)
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             // Items are bought only with diamonds, and only outside the tutorial.
             if (PlayerPrefs.GetInt(DataString.DIAMOND) >= price)
             {
@@ -86,7 +86,7 @@ public class ItemObject : MonoBehaviour {
     { 
 		if(MenuController.tutcount >=100)
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             if (MenuController.mc.itemSelect.Contains(this.gameObject.name))
             {
                 selectBtnImg.sprite = selectSp;
@@ -113,7 +113,7 @@ public class ItemObject : MonoBehaviour {
         else
         if (this.gameObject.name == "DieForFreedom" && MenuController.tutcount == 6)
         {
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             MenuController.mc.DisableTut(2);
             selectBtnImg.sprite = selectedSp;
             MenuController.mc.itemSelect.Add(this.gameObject.name);

@@ -83,7 +83,7 @@ public class MenuController : MonoBehaviour
             tutcount = 37;
             StartCoroutine(DisplayText(false, null, false, 18, "BackAchievmenttutimg"));
         }
-        SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+        SoundController.instance.PlaySound(soundGame.buttonClick);
     }
 
     /// <summary>
@@ -105,12 +105,12 @@ public class MenuController : MonoBehaviour
         if (PlayerPrefs.GetInt(DataString.SOUND) == 0)
         {
             btnSound.sprite = offSp;
-            SoundManager.instance.au.mute = true;
+            SoundController.instance.au.mute = true;
         }
         else
         {
             btnSound.sprite = onSp;
-            SoundManager.instance.au.mute = false;
+            SoundController.instance.au.mute = false;
         }
     }
 
@@ -772,7 +772,7 @@ public class MenuController : MonoBehaviour
         skillscroll.enabled = true;
         achiscroll.enabled = true;
         dailyscroll.enabled = true;
-        SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+        SoundController.instance.PlaySound(soundGame.buttonClick);
     }
     /// <summary>
     /// Only before the tutorial is skipped: loads scene 2 with activation held, and Update lets it
@@ -786,7 +786,7 @@ public class MenuController : MonoBehaviour
             async = SceneManager.LoadSceneAsync(2, LoadSceneMode.Single);
             async.allowSceneActivation = false;
             SkipTutPanel.SetActive(false);
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
         }
     }
     void Start()
@@ -946,7 +946,7 @@ public class MenuController : MonoBehaviour
                         AdsController.Instance.HideBanner();
                     }
                 }
-                SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                SoundController.instance.PlaySound(soundGame.buttonClick);
                 timewaitconnect = 0;
                 WaitConnectPanel.SetActive(true);
                 StartPanel.SetActive(false);
@@ -967,7 +967,7 @@ public class MenuController : MonoBehaviour
                     }
                     MissionInfoPanel.changeshop = 0;
                     shopPanel.ShowMe(0);
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                 }
 
                 break;
@@ -975,7 +975,7 @@ public class MenuController : MonoBehaviour
                 if (tutcount >= 100)
                 {
                     AdsController.Instance.HideBanner();
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     if (!SettingPanel.activeSelf)
                     {
                         SettingPanel.SetActive(true);
@@ -990,7 +990,7 @@ public class MenuController : MonoBehaviour
             case 3:
                 if (tutcount >= 100)
                 {
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     // With no energy left, survival mode is replaced by the purchase panel's
                     // energy tab.
                     if (PlayerPrefs.GetInt(DataString.ENERGY) > 0)
@@ -1007,7 +1007,7 @@ public class MenuController : MonoBehaviour
             case 4:
                 if (tutcount >= 100)
                 {
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     Displaywarning("Coming Soon", transform.position);
                 }
 
@@ -1018,7 +1018,7 @@ public class MenuController : MonoBehaviour
                 if (tutcount >= 100)
                 {
                     AdsController.Instance.HideBanner();
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     if (!AchievmentPanel.activeSelf)
                     {
                         AchievmentPanel.SetActive(true);
@@ -1033,7 +1033,7 @@ public class MenuController : MonoBehaviour
                 else if (tutcount == 33)
                 {
                     AdsController.Instance.HideBanner();
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     if (!AchievmentPanel.activeSelf)
                     {
                         tutcount = 34;
@@ -1047,7 +1047,7 @@ public class MenuController : MonoBehaviour
                 else if (tutcount == 37)
                 {
                     AdsController.Instance.HideBanner();
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     AchievmentPanel.SetActive(false);
                     DisableTut(16);
                     StartCoroutine(DisplayText(true, DataString.TUT15, true, -1, "btnOKtut"));
@@ -1061,7 +1061,7 @@ public class MenuController : MonoBehaviour
                 if (tutcount >= 100)
                 {
                     AdsController.Instance.HideBanner();
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     if (!DailyPanel.activeSelf)
                     {
                         DailyPanel.SetActive(true);
@@ -1086,7 +1086,7 @@ public class MenuController : MonoBehaviour
                 else if (tutcount == 29)
                 {
                     AdsController.Instance.HideBanner();
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     tutcount = 30;
                     activeDailyGift = true;
                     DailyPanel.SetActive(true);
@@ -1100,18 +1100,18 @@ public class MenuController : MonoBehaviour
             case 8:
                 if (tutcount >= 100)
                 {
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     dailybouder.Collect();
                 }
                 else if (tutcount == 30)
                 {
-                    SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                    SoundController.instance.PlaySound(soundGame.buttonClick);
                     dailybouder.Collect();
                 }
 
                 break;
             case 9:
-                SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+                SoundController.instance.PlaySound(soundGame.buttonClick);
                 WarningUnlockPanel.gameObject.SetActive(false);
                 break;
 
@@ -1125,7 +1125,7 @@ public class MenuController : MonoBehaviour
         if (tutcount >= 100)
         {
             AdsController.Instance.HideBanner();
-            SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+            SoundController.instance.PlaySound(soundGame.buttonClick);
             iapPanel.currentTab = i;
             iapPanel.gameObject.SetActive(true);
         }
@@ -1192,7 +1192,7 @@ public class MenuController : MonoBehaviour
             }
         }
         DisplaySetting();
-        SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+        SoundController.instance.PlaySound(soundGame.buttonClick);
     }
     /// <summary>
     /// Steps the tutorial state machine. tutcount is the current step, and 100 means finished.
@@ -1201,7 +1201,7 @@ public class MenuController : MonoBehaviour
     /// </summary>
     public void OkTut()
     {
-        SoundManager.instance.PlaySound(SoundManager.soundGame.buttonclick);
+        SoundController.instance.PlaySound(soundGame.buttonClick);
         switch (tutcount)
         {
             case 0:

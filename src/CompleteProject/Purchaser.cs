@@ -84,7 +84,7 @@ namespace CompleteProject
 		
 		public void BuyConsumable()
 		{
-			SoundManager.instance.PlaySound (SoundManager.soundGame.buttonclick);
+			SoundController.instance.PlaySound (soundGame.buttonClick);
 			// Buy the consumable product using its general identifier. Expect a response either 
 			// through ProcessPurchase or OnPurchaseFailed asynchronously.
 			BuyProductID (kProductIDConsumables[MenuController.currentPack]);

@@ -11,7 +11,6 @@ using System.Reflection;
 using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class BattleScene
@@ -57,7 +56,7 @@ public static class BattleScene
         gc.test = Ui.Obj("Test", null, false);
 
         var ui = Ui.Obj("Canvas").transform;
-        Hud(gc, ui, tutorial);
+        Hud(gc, ui);
         Bar(gc, ui, tutorial);
         Panels(gc, ui);
         Tutorial(gc, ui);
@@ -69,13 +68,6 @@ public static class BattleScene
     {
         go.transform.position = p;
         return go;
-    }
-
-    static Button Button(string name, Transform parent, params UnityAction[] onClick)
-    {
-        var b = Ui.Button(name, parent, null);
-        foreach (var a in onClick) b.onClick.AddListener(a);
-        return b;
     }
 
     static GameObject Image(string name, Transform parent, bool active = true)
@@ -130,7 +122,7 @@ public static class BattleScene
         return go;
     }
 
-    static void Hud(GameController gc, Transform ui, bool tutorial)
+    static void Hud(GameController gc, Transform ui)
     {
         var hud = Ui.Obj("Hud", ui).transform;
         gc.energyPointText = Ui.Text("EnergyText", hud);
@@ -138,13 +130,16 @@ public static class BattleScene
         gc.coinText = Ui.Text("CoinText", hud);
         gc.leveltext = Ui.Text("LevelText", hud);
         gc.enemyScoreText = Ui.Text("EnemyScoreText", hud);
-        // GameController.Start shows it in a normal battle; the tutorial points the hand at it at step 8.
-        var up = Button("Upgrade", hud, () => UpgradeClick(gc));
-        At(up.gameObject, -10, 4.2f).SetActive(tutorial);
+        // The upgrade spot: the tutorial points the hand at it (step 8); its button shows once GameController.Start
+        // finds the tower below level 3 (a normal battle) and hides at level 3 or after the tutorial's upgrade.
+        var spot = At(Ui.Obj("Upgrade", hud), -10, 4.2f);
+        spot.AddComponent<Button>().onClick.AddListener(() => UpgradeTap(gc));
+        var up = Ui.Button("UpgradeButton", spot.transform, gc.ButtonUpgrade);
+        At(up.gameObject, -10, 4.2f).SetActive(false);
         gc.buttonUpgrade = up.gameObject;
         gc.coinUpgrade = Ui.Text("UpgradeCost", up.transform);
-        Button("Pause", hud, gc.ButtonPause);
-        gc.btUpSpeed = Button("UpSpeed", hud, gc.ButtonUpSpeed);
+        Ui.Button("Pause", hud, gc.ButtonPause);
+        gc.btUpSpeed = Ui.Button("UpSpeed", hud, gc.ButtonUpSpeed);
         gc.btUpSpeed.gameObject.AddComponent<Image>();
         gc.buttonUpSpeed = gc.btUpSpeed.gameObject;
         gc.buttonUpSpeed.SetActive(false);
@@ -153,11 +148,12 @@ public static class BattleScene
         for (int i = 1; i <= 3; i++) gc.itemUsed.Add(Image("Item" + i, hud, false));
     }
 
-    // The tutorial's highlighted copy of the upgrade button lies over it while shown, so a tap there is the copy's.
-    static void UpgradeClick(GameController gc)
+    // A tap on the upgrade spot goes to what lies on top there: the tutorial's highlighted copy while shown, else the
+    // button when shown.
+    static void UpgradeTap(GameController gc)
     {
-        if (gc.fakeUpgrade != null && gc.fakeUpgrade.activeInHierarchy) gc.fakeUpgrade.GetComponent<Button>().onClick.Invoke();
-        else gc.ButtonUpgrade();
+        if (gc.fakeUpgrade.activeInHierarchy) gc.fakeUpgrade.GetComponent<Button>().onClick.Invoke();
+        else if (gc.buttonUpgrade.activeInHierarchy) gc.ButtonUpgrade();
     }
 
     /// <summary>The bar GameController picks by raycast (layer Button, tag "Button"): six units at the top, three skills
@@ -210,12 +206,12 @@ public static class BattleScene
     {
         var pause = Ui.Obj("PausePanel", ui, false);
         gc.panelPause = pause;
-        Button("Resume", pause.transform, gc.ButtonResume);
-        Button("Restart", pause.transform, gc.ButtonRestart);
-        Button("Home", pause.transform, gc.ButtonMainMenu);
-        gc.soundbt = Button("Sound", pause.transform, gc.ButtonSound);
+        Ui.Button("Resume", pause.transform, gc.ButtonResume);
+        Ui.Button("Restart", pause.transform, gc.ButtonRestart);
+        Ui.Button("Home", pause.transform, gc.ButtonMainMenu);
+        gc.soundbt = Ui.Button("Sound", pause.transform, gc.ButtonSound);
         gc.soundbt.gameObject.AddComponent<Image>();
-        gc.musicbt = Button("Music", pause.transform, gc.ButtonMusic);
+        gc.musicbt = Ui.Button("Music", pause.transform, gc.ButtonMusic);
         gc.musicbt.gameObject.AddComponent<Image>();
 
         var win = Ui.Obj("WinPanel", ui, false).transform;
@@ -228,25 +224,25 @@ public static class BattleScene
         gc.coincoin2 = Image("CoinCoin2", win, false);
         gc.coindiamond2 = Image("CoinDiamond2", win, false);
         gc.coin3 = Image("Coin3", win, false);
-        Button("Next", win, gc.btnNext);
-        Button("Home", win, gc.ButtonMainMenu);
-        Button("Restart", win, gc.ButtonRestart);
-        gc.buttonX2video = Button("X2Video", win, gc.ButtonX2Video).gameObject;
+        Ui.Button("Next", win, gc.btnNext);
+        Ui.Button("Home", win, gc.ButtonMainMenu);
+        Ui.Button("Restart", win, gc.ButtonRestart);
+        gc.buttonX2video = Ui.Button("X2Video", win, gc.ButtonX2Video).gameObject;
         gc.buttonX2video.SetActive(false);
 
         var lose = Ui.Obj("LosePanel", ui, false).transform;
         gc.panelLose = lose.gameObject;
         gc.textLose = Ui.Text("LoseText", lose, "Defeat: the rabbits took the tower");
-        Button("Restart", lose, gc.ButtonRestart);
-        Button("Home", lose, gc.ButtonMainMenu);
+        Ui.Button("Restart", lose, gc.ButtonRestart);
+        Ui.Button("Home", lose, gc.ButtonMainMenu);
 
         LuckyBox(gc, ui);
 
         var upgrade = Ui.Obj("UpgradePanel", ui, false).transform;
         gc.panelUpgrade = upgrade.gameObject;
         Ui.Text("UpgradeInfo", upgrade, "Not enough gold. Buy 300 gold for 15 diamonds?");
-        Button("BuyCoin", upgrade, gc.ButtonBuyCoin);
-        Button("CancelUpgrade", upgrade, gc.ButtonCacelUpgrade);
+        Ui.Button("BuyCoin", upgrade, gc.ButtonBuyCoin);
+        Ui.Button("CancelUpgrade", upgrade, gc.ButtonCacelUpgrade);
         gc.cantUpgrade = Ui.Text("CantUpgrade", upgrade, "Not enough diamonds").gameObject;
         gc.cantUpgrade.SetActive(false);
 
@@ -291,7 +287,7 @@ public static class BattleScene
         gift.sklAnm = gift.gameObject.AddComponent<SkeletonGraphic>();
         gift.sklAnm.skeletonDataAsset = new SkeletonDataAsset("LuckyGift").Anim("coin", 1).Anim("diamond", 1);
         (gift.coin, gift.diamond) = ("coin", "diamond");
-        gift.buttonOk = Button("GiftOk", gift.transform, gc.ButtonGift).gameObject;
+        gift.buttonOk = Ui.Button("GiftOk", gift.transform, gc.ButtonGift).gameObject;
         gift.buttonOk.SetActive(false);
         gift.gameObject.SetActive(false);
         var rows = new[] { gc.coincoin1, gc.coindiamond1, gc.coincoin2, gc.coindiamond2 };
@@ -318,7 +314,7 @@ public static class BattleScene
         gc.tutsImg = box.gameObject;
         gc.chiefAvt = Image("ChiefAvatar", box, false);
         gc.textTutorial = Ui.Text("TutorialText", box);
-        gc.buttonTutOk = Button("OK", box, gc.ButtonTutorial).gameObject;
+        gc.buttonTutOk = Ui.Button("OK", box, gc.ButtonTutorial).gameObject;
         gc.buttonTutOk.SetActive(false);
         gc.hand = Image("Hand", t, false);
         gc.fullArmySheldon = Image("FullArmySheldon", t, false);

@@ -17,16 +17,15 @@ public static class Prefabs
 
     public static GameObject Get(string name) => name != null && byName.TryGetValue(name, out var g) ? g : null;
     public static GameObject ForPool(string poolField) => poolField != null && byPool.TryGetValue(poolField, out var g) ? g : null;
-    public static IEnumerable<string> PoolNames => byPool.Keys;
 
     // Rabbit pools: name, sortRabbit (RabbitController's switches), health, damage, coolDown, rangeAttack, speed.
     static readonly (string n, int s, int hp, int dmg, float cd, float range, float speed)[] rabbits =
     {
-        ("Soldier", 1, 100, 10, 1, 0.75f, 0.5f), ("Armored", 1, 220, 12, 1, 0.75f, 0.4f), ("Fighter", 12, 150, 18, 1, 0.75f, 0.6f),
-        ("Gunner", 2, 100, 10, 2, 4, 0.5f), ("Poison", 4, 110, 4, 3, 4, 0.5f), ("Giant", 3, 600, 40, 2, 1.2f, 0.3f),
-        ("Ninja", 6, 150, 15, 5, 0.75f, 0.6f), ("Balloon", 9, 120, 30, 3, 0, 0.4f), ("Healing", 5, 120, 8, 6, 2, 0.5f),
-        ("Bomber", 11, 130, 10, 1.5f, 1.5f, 0.5f), ("Shaman", 10, 180, 10, 3, 4, 0.4f), ("Knight", 7, 300, 20, 8, 3, 0.5f),
-        ("Wizard", 8, 160, 15, 4, 4, 0.4f),
+        ("Soldier", 1, 60, 5, 1, 0.75f, 0.4f), ("Armored", 1, 150, 8, 1, 0.75f, 0.35f), ("Fighter", 12, 100, 12, 1, 0.75f, 0.5f),
+        ("Gunner", 2, 80, 6, 2, 4, 0.4f), ("Poison", 4, 80, 3, 3, 4, 0.4f), ("Giant", 3, 400, 25, 2, 1.2f, 0.25f),
+        ("Ninja", 6, 100, 10, 5, 0.75f, 0.5f), ("Balloon", 9, 80, 15, 3, 0, 0.35f), ("Healing", 5, 90, 5, 6, 2, 0.4f),
+        ("Bomber", 11, 90, 6, 1.5f, 1.5f, 0.4f), ("Shaman", 10, 120, 6, 3, 4, 0.35f), ("Knight", 7, 200, 12, 8, 3, 0.4f),
+        ("Wizard", 8, 110, 8, 4, 4, 0.35f),
     };
 
     // Units in sortTurtle order (TurtleController's switches): name, pool, price, health, damage, coolDown, rangeAttack,
@@ -67,10 +66,13 @@ public static class Prefabs
         foreach (var r in rabbits) Rabbit(r.n, r.s, r.hp, r.dmg, r.cd, r.range, r.speed);
         for (int i = 0; i < units.Length; i++) Unit(i + 1, units[i]);
 
-        // Units' shots
-        Shot<Bullet>("Arrow", "arrow", (b, c, body, r) => { b.sortBullet = 1; b.speed = 6; b.col = c; b.body = body; b.myRenderer = r; });
-        Shot<Bullet>("BulletSlow", "bulletSlow", (b, c, body, r) => { b.sortBullet = 2; b.speed = 5; b.col = c; b.body = body; b.myRenderer = r; });
-        Shot<Bullet>("BulletDarkArcher", "bulletDarkArcher", (b, c, body, r) => { b.sortBullet = 3; b.speed = 7; b.col = c; b.body = body; b.myRenderer = r; });
+        // Units' shots: sortBullet 1 arrow, 2 slowing snowball, 3 dark arrow
+        string[] bullets = { "Arrow", "BulletSlow", "BulletDarkArcher" };
+        for (int i = 0; i < 3; i++)
+        {
+            int sort = i + 1;
+            Shot<Bullet>(bullets[i], Low(bullets[i]), (b, c, body, r) => { b.sortBullet = sort; b.speed = 4 + sort; b.col = c; b.body = body; b.myRenderer = r; });
+        }
         Shot<BulletRocket>("BulletRocket", "bulletRocket", (b, c, body, r) => { b.speed = 5; b.col = c; b.body = body; b.myRenderer = r; });
         Shot<Spear>("BulletSpear", "bulletSpear", (b, c, body, r) => { b.sort = 0; body.gravityScale = 1; b.rid = body; b.myRenderer = r; }, 0.8f, 0.4f);
         Shot<Spear>("BulletFireTouch", "bulletFireTouch", (b, c, body, r) => { b.sort = 1; body.gravityScale = 1; b.rid = body; b.myRenderer = r; }, 0.6f, 0.4f);
@@ -79,7 +81,7 @@ public static class Prefabs
         for (int i = 0; i < 3; i++)
         {
             int sort = i + 1;
-            Shot<BulletRabbit>(rabbitShots[i], char.ToLower(rabbitShots[i][0]) + rabbitShots[i].Substring(1), (b, c, body, r) =>
+            Shot<BulletRabbit>(rabbitShots[i], Low(rabbitShots[i]), (b, c, body, r) =>
             {
                 b.sortBullet = sort; b.speed = 4; b.delay = 0.05f; b.body = body; b.myRenderer = r;
                 b.son = Child(b.gameObject, "Image", 0, 0, false);
@@ -136,7 +138,7 @@ public static class Prefabs
         {
             if (stt == 3) continue;
             string pool = stt == 1 ? "fireball" : stt == 2 ? "freeze" : stt == 4 ? "poison" : "dragonTail";
-            var sk = Root(char.ToUpper(pool[0]) + pool.Substring(1), pool).AddComponent<SkillControl>();
+            var sk = Root(Up(pool), pool).AddComponent<SkillControl>();
             sk.sttSkill = stt;
             sk.damage = 40;
             sk.renderer = sk.gameObject.AddComponent<SpriteRenderer>();
@@ -212,7 +214,7 @@ public static class Prefabs
 
     static void Effect(string pool, int stt)
     {
-        var go = Root(char.ToUpper(pool[0]) + pool.Substring(1), pool);
+        var go = Root(Up(pool), pool);
         var e = go.AddComponent<EffectTime>();
         e.sttEffect = stt;
         e.renderer = go.AddComponent<MeshRenderer>();
@@ -225,9 +227,9 @@ public static class Prefabs
                 e.damage = 30;
                 e.col = Box(go, 1.2f, 1f, 0.3f);
                 break;
-            case "tornado": // sweeps the five lanes at 0.08 a frame
+            case "tornado": // sweeps the five lanes at 0.1 a frame
                 e.damage = 25;
-                e.speed = 0.08f;
+                e.speed = 0.1f;
                 e.col = Box(go, 0.6f, 0.8f, 0.3f, false);
                 break;
             case "pushout": // charges, then runs right at 3 a second pushing rabbits back
@@ -247,7 +249,7 @@ public static class Prefabs
 
     static void EffectRabbit(string pool, int sort)
     {
-        var go = Root(char.ToUpper(pool[0]) + pool.Substring(1), pool);
+        var go = Root(Up(pool), pool);
         var e = go.AddComponent<EffectRabbit>();
         e.sortEffect = sort;
         e.renderer1 = go.AddComponent<SpriteRenderer>();
@@ -286,6 +288,9 @@ public static class Prefabs
         go.SetActive(active);
         return go;
     }
+
+    static string Up(string s) => char.ToUpper(s[0]) + s.Substring(1);
+    static string Low(string s) => char.ToLower(s[0]) + s.Substring(1);
 
     static SpriteRenderer Sprite(GameObject parent, string name) => Child(parent, name, 0, 0, true).AddComponent<SpriteRenderer>();
 

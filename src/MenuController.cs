@@ -212,6 +212,7 @@ public class MenuController : MonoBehaviour
                     PlayerPrefs.SetInt(dailybouderLS[i].name + DataString.DONE, 0);
                 }
                 PlayerPrefs.SetInt(DataString.CURRENTDAY, 1);
+                currentDay = 1;
             }
         }
     }

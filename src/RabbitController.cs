@@ -630,12 +630,12 @@ public class RabbitController : MonoBehaviour {
                     case 0:
                         cantMove = false;
                         effectStun.SetActive(false);
-                        StartCoroutine(CheckTranform());
                         animationState.SetAnimation(0, walk, true);
                         animationState.TimeScale = 1f;
                         // Walking is a constant leftward velocity; the physics body moves the
                         // unit, not the transform.
                         body.velocity = new Vector2(-1 * speed, 0f);
+                        StartCoroutine(CheckTranform());
                         break;
 
                     case 1:

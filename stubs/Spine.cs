@@ -234,7 +234,7 @@ namespace Spine.Unity
         void Update() { state?.Update(Time.deltaTime); }
     }
 
-    /// <summary>Waits until the entry completes (a looping one: its current loop) or leaves its track;
+    /// <summary>Waits until the entry itself completes (a looping one: its current loop; a replaced one never does);
     /// a null entry does not wait.</summary>
     public class WaitForSpineAnimationComplete : CustomYieldInstruction
     {
@@ -245,7 +245,7 @@ namespace Spine.Unity
             entry = trackEntry;
             if (entry != null) target = entry.Loop ? entry.completions + 1 : 1;
         }
-        public override bool keepWaiting => entry != null && !entry.ended && entry.completions < target;
+        public override bool keepWaiting => entry != null && entry.completions < target;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SpineAnimationAttribute : Attribute { }

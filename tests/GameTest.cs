@@ -32,10 +32,13 @@ public abstract class GameTest : IDisposable
         foreach (string line in lines)
         {
             last = D.Execute(line);
-            Assert.False(last.StartsWith("error") || last.StartsWith("no active") || last.StartsWith("unknown"), line + ": " + last);
+            Assert.False(last.StartsWith("error") || last.StartsWith("no ") || last.StartsWith("unknown") || last.EndsWith(" is not active now"), line + ": " + last);
         }
         return last;
     }
+
+    /// <summary>The text of the active Text object of that name ("Parent/Name" allowed), or null.</summary>
+    protected string Text(string name) => D.Find<UnityEngine.UI.Text>(name)?.text;
 
     /// <summary>A new player registers and skips the tutorial: the world map is open.</summary>
     protected void NewPlayerOnMap(string name = "Ann")

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -280,16 +281,19 @@ public class Driver
             + "  enemy score " + gc.enemyScore + "/" + gc.maxEnemyScore
             + "  wave " + gc.currentwave
             + "  tower level " + gc.towerLevel
-            + (chief != null ? "  tower health " + chief.healthPoint : "")
+            + (chief != null ? "  tower health " + Hp(chief) + "/" + chief.healthPoint : "")
             + "  speed x" + Time.timeScale.ToString(Inv)
             + (gc.win ? "  WON" : "") + (gc.lose ? "  LOST" : ""));
         var units = live.Select(g => g.GetComponent<TurtleController>()).Where(c => c != null).ToList();
         var rabbits = live.Select(g => g.GetComponent<RabbitController>()).Where(c => c != null).ToList();
         sb.AppendLine("units: " + (units.Count == 0 ? "-" : string.Join(", ", units.Select(u =>
-            Strip(u.name) + " lane " + u.line + " hp " + u.healthPoint))));
+            Strip(u.name) + " lane " + u.line + " hp " + Hp(u) + "/" + u.healthPoint))));
         sb.AppendLine("rabbits: " + (rabbits.Count == 0 ? "-" : string.Join(", ", rabbits.Select(r =>
-            Strip(r.name) + " lane " + r.line + " x " + r.transform.position.x.ToString("0.0", Inv) + " hp " + r.healthPoint + "/" + r.totalHealth))));
+            Strip(r.name) + " lane " + r.line + " x " + r.transform.position.x.ToString("0.0", Inv) + " hp " + Hp(r) + "/" + r.healthPoint))));
     }
+
+    /// <summary>The health a unit, rabbit or the tower has left (what drops is the scripts' private realHealth).</summary>
+    static object Hp(Component c) => c.GetType().GetField("realHealth", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(c);
 
     static string Grade(string anim) => anim == null ? "?" : anim.EndsWith("animation") ? "chosen" : anim.EndsWith("pass") ? "locked" : "open";
 

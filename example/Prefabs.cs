@@ -114,13 +114,13 @@ public static class Prefabs
         var rw = Root("EffectRabbitWizard", "effectRabbitWizard").AddComponent<EffectRabbitWizard>();
         rw.damage = 20;
         rw.idle = "idle";
-        Box(rw.gameObject, 0.9f, 0.8f, 0.3f);
+        Box(rw.gameObject, 0.9f, 0.7f, 0.25f);
         Body(rw.gameObject);
         rw.myRenderer = rw.gameObject.AddComponent<MeshRenderer>();
         rw.skeletonAnimation = Skel(rw.gameObject, new SkeletonDataAsset("EffectRabbitWizard").Anim("idle", 0.6f));
 
         var ft = Root("EffectBulletFireTouch", "effectBulletFireTouch").AddComponent<EffectFireTouch>();
-        ft.col = Box(ft.gameObject, 0.8f, 0.8f, 0.1f);
+        ft.col = Box(ft.gameObject, 0.8f, 0.6f);
         ft.myRenderer = ft.gameObject.AddComponent<SpriteRenderer>();
         Ends(ft.gameObject, 0.5f);
 
@@ -157,7 +157,7 @@ public static class Prefabs
         rc.coolDown = cd;
         rc.rangeAttack = range;
         rc.speed = speed;
-        rc.col = Box(go, 0.5f, 0.9f, 0.25f);
+        rc.col = Box(go, 0.5f, 0.8f, 0.25f);
         rc.body = Body(go);
         rc.myRenderer = rc.meshRenderer = go.AddComponent<MeshRenderer>();
         // Events: "hit" lands a melee blow (the balloon's bomb drop is "fire" in its attack), "fire" a shot or the
@@ -188,7 +188,7 @@ public static class Prefabs
         tc.sortTurtle = s;
         (tc.totalPrice, tc.healthPoint, tc.totalDamage, tc.coolDown, tc.rangeAttack, tc.reCharge) = (u.price, u.hp, u.dmg, u.cd, u.range, u.re);
         tc.avatar = Ui.Sprite("Avatar/" + go.name);
-        tc.col = Box(go, 0.6f, 0.9f, 0.25f);
+        tc.col = Box(go, 0.6f, 0.8f, 0.25f);
         tc.myRenderer = tc.meshRenderer = go.AddComponent<MeshRenderer>();
         // "shot" is the skill's hit or launch; the rocket launches three, "shot" "shot2" "shot3" from "gun" "gun2" "gun3".
         tc.skeletonAnimation = Skel(go, new SkeletonDataAsset(go.name).Anim("idle", 1f).Anim("delaySkill", 0.5f).Anim("respawn", 1f)
@@ -225,16 +225,16 @@ public static class Prefabs
         {
             case "effectFireball": // the blast on a slot: 30 to each rabbit there (ten times that in the tutorial)
                 e.damage = 30;
-                e.col = Box(go, 1.2f, 1f, 0.3f);
+                e.col = Box(go, 1.2f, 0.8f, 0.25f);
                 break;
             case "tornado": // sweeps the five lanes at 0.1 a frame
                 e.damage = 25;
                 e.speed = 0.1f;
-                e.col = Box(go, 0.6f, 0.8f, 0.3f, false);
+                e.col = Box(go, 0.6f, 0.7f, 0.25f, false);
                 break;
             case "pushout": // charges, then runs right at 3 a second pushing rabbits back
                 e.speed = 3;
-                e.col = Box(go, 0.6f, 0.8f, 0.3f, false);
+                e.col = Box(go, 0.6f, 0.7f, 0.25f, false);
                 e.body = Body(go);
                 break;
             case "effectRabbitBomber": // the bomber's blast also bursts on the slots it covers (1.75 below the effect)

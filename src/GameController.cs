@@ -1293,6 +1293,7 @@ public class GameController : MonoBehaviour
                             if (hit.collider != null && hit.collider.tag == "Button" && hit.collider.gameObject == checkObject)
                             {
                                 SoundController.instance.PlaySound(soundGame.buttonClick);
+                                chooseSlotButton.choosen = false;
                                 serialChooseCheck = 0;
                                 pickObject.SetActive(false);
                                 selectDestroy.SetActive(false);
@@ -1994,7 +1995,6 @@ public class GameController : MonoBehaviour
             {
                 luckyCoin = 60;
             }
-            coin = coin + luckyCoin;
 
         }
         switch (currentstar)

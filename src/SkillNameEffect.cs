@@ -32,8 +32,7 @@ public class SkillNameEffect : MonoBehaviour {
 			sgState.SetAnimation (0, tornado, false);
 			break;
 		case 4:
-			// Skill 4 reuses the tornado animation; the poison name is never played.
-			sgState.SetAnimation (0, tornado, false);
+			sgState.SetAnimation (0, poison, false);
 			break;
 		case 5:
 			sgState.SetAnimation (0, dragontail, false);

@@ -1358,7 +1358,7 @@ public class TurtleController : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits coolDown, shows the effect, and hides the unit.
+    /// Waits coolDown, shows the effect, frees the slot and hides the unit.
     /// </summary>
     IEnumerator FireTouch()
     {
@@ -1367,6 +1367,7 @@ public class TurtleController : MonoBehaviour
         ef.transform.position = new Vector2(transform.position.x, transform.position.y + 0.75f);
         ef.GetComponent<EffectTime>().line = line;
         ef.SetActive(true);
+        slot.GetComponent<SlotUseCheck>().slotUseCheck = 0;
         gameObject.SetActive(false);
 
         switch (line)

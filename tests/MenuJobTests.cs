@@ -37,7 +37,7 @@ public class MenuJobTests : GameTest
         Assert.NotNull(D.Find("WaitConnectPanel"));
         Do("wait 4");
         Assert.Equal(new[] { "0/180", "10", "300", "10" }, new[] { Text("Stars"), Text("Diamonds"), Text("Coins"), Text("Energy") });
-        Assert.NotNull(D.Find("StoryPanel"));
+        Assert.True(D.Find("StoryPanel") != null && D.Find("SkipTutPanel") != null);
         Do("click Skip");
         Assert.Equal((2, 1, 100), (GetInt(S.TUT), GetInt(S.TEST), MenuController.tutcount));
         Relaunch();

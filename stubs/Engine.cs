@@ -103,7 +103,7 @@ namespace UnityEngine
         }
 
         /// <summary>After SetActive or SetParent: Awake/OnEnable to the subtree that became active, or OnDisable
-        /// (and the end of its coroutines) to the one that became inactive.</summary>
+        /// (and the end of its coroutines, its bodies at rest) to the one that became inactive.</summary>
         internal static void ActivationChanged(GameObject g, bool was)
         {
             if (!g.Live || !Running || was == g.activeInHierarchy) return;
@@ -113,6 +113,14 @@ namespace UnityEngine
             foreach (var b in list)
                 if (b.onEnabled) { b.onEnabled = false; Send(b, "OnDisable"); }
             StopCoroutines(list);
+            StopBodies(g);
+        }
+
+        /// <summary>A deactivated body leaves the simulation: it comes back at rest.</summary>
+        static void StopBodies(GameObject g)
+        {
+            foreach (var c in g.components) if (c is Rigidbody2D r) { r.velocity = Vector2.zero; r.force = Vector2.zero; }
+            foreach (var child in g.transform.children) StopBodies(child.gameObject);
         }
 
         static void StopCoroutines(List<MonoBehaviour> list)

@@ -16,8 +16,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type = "coins";
-        public double Amount = 1;
     }
 
     public class RewardBasedVideoAd
@@ -83,10 +81,7 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        AdSize(int width, int height) { Width = width; Height = height; }
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        public int Width { get; }
-        public int Height { get; }
+        public static readonly AdSize Banner = new AdSize();
     }
 
     public enum AdPosition { Top, Bottom }
@@ -94,10 +89,9 @@ namespace GoogleMobileAds.Api
     public class BannerView
     {
         bool loaded, destroyed;
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { Position = position; }
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
 
         public event EventHandler<EventArgs> OnAdLoaded;
-        public AdPosition Position { get; }
         /// <summary>On screen: loaded, not hidden, not destroyed. A loaded banner shows until Hide.</summary>
         public bool IsShowing { get; private set; }
 

@@ -31,8 +31,8 @@ namespace UnityEngine
         }
         public static float RealTime => (float)Time.realTime;
 
-        public static void MouseDown(Vector3 pos) { Input.down = Input.held = true; Input.mousePosition = pos; }
-        public static void MouseUp(Vector3 pos) { Input.up = true; Input.held = false; Input.mousePosition = pos; }
+        public static void MouseDown(Vector3 pos) { Input.down = true; Input.mousePosition = pos; }
+        public static void MouseUp(Vector3 pos) { Input.up = true; Input.mousePosition = pos; }
         public static void KeyDown(KeyCode key) => Input.keys.Add(key);
 
         /// <summary>Setting it forgets the prefs in memory and reads that file (if it exists).</summary>

@@ -6,15 +6,14 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static bool down, up, held;
+        internal static bool down, up;
         internal static readonly System.Collections.Generic.HashSet<KeyCode> keys = new System.Collections.Generic.HashSet<KeyCode>();
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && (held || down);
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         internal static void EndFrame() { down = up = false; keys.Clear(); }
-        internal static void Reset() { EndFrame(); held = false; mousePosition = Vector3.zero; }
+        internal static void Reset() { EndFrame(); mousePosition = Vector3.zero; }
     }
 
     public sealed class Camera : Behaviour
@@ -36,7 +35,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get => scale; set => scale = value < 0 ? 0 : value; }
         public static float time => (float)gameTime;
-        public static float realtimeSinceStartup => (float)realTime;
         public static int frameCount { get; internal set; }
         internal static void Reset() { gameTime = realTime = 0; scale = 1f; deltaTime = unscaledDeltaTime = 0; frameCount = 0; }
     }

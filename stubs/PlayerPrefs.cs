@@ -1,5 +1,5 @@
-// Stand-in for Unity's PlayerPrefs: ints, floats and strings kept in memory and written by Save to the
-// file Host.PrefsPath, one key a line ("i|f|s <TAB> key <TAB> value", tabs, newlines and backslashes escaped).
+// Stand-in for Unity's PlayerPrefs: ints and strings kept in memory and written by Save to the
+// file Host.PrefsPath, one key a line ("i|s <TAB> key <TAB> value", tabs, newlines and backslashes escaped).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,26 +15,23 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => data[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0f) => data.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static void SetFloat(string key, float value) => data[key] = value;
         public static string GetString(string key, string defaultValue = "") => data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) => data[key] = value ?? "";
         public static bool HasKey(string key) => data.ContainsKey(key);
         public static void DeleteKey(string key) => data.Remove(key);
-        public static void DeleteAll() => data.Clear();
 
         public static void Save()
         {
             if (string.IsNullOrEmpty(path)) return;
             var sb = new StringBuilder();
             foreach (var kv in data)
-                sb.Append(kv.Value is int ? 'i' : kv.Value is float ? 'f' : 's').Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(Text(kv.Value))).Append('\n');
+                sb.Append(kv.Value is int ? 'i' : 's').Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(Text(kv.Value))).Append('\n');
             var dir = Path.GetDirectoryName(Path.GetFullPath(path));
             Directory.CreateDirectory(dir);
             File.WriteAllText(path, sb.ToString());
         }
 
-        internal static string Text(object v) => v is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(v, CultureInfo.InvariantCulture);
+        internal static string Text(object v) => Convert.ToString(v, CultureInfo.InvariantCulture);
 
         /// <summary>Forgets what is in memory and reads the file (if there is one).</summary>
         internal static void Load(string file)
@@ -48,7 +45,6 @@ namespace UnityEngine
                 if (parts.Length != 3) continue;
                 string key = Unescape(parts[1]), value = Unescape(parts[2]);
                 if (parts[0] == "i" && int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) data[key] = i;
-                else if (parts[0] == "f" && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) data[key] = f;
                 else if (parts[0] == "s") data[key] = value;
             }
         }

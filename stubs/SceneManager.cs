@@ -18,13 +18,6 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-    public struct Scene
-    {
-        public int buildIndex { get; internal set; }
-        public string name => "Scene " + buildIndex;
-        public bool isLoaded => buildIndex >= 0;
-    }
-
     public static class SceneManager
     {
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
@@ -36,6 +29,5 @@ namespace UnityEngine.SceneManagement
             Engine.pendingLoads.Add(op);
             return op;
         }
-        public static Scene GetActiveScene() => new Scene { buildIndex = Engine.activeScene };
     }
 }

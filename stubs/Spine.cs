@@ -36,14 +36,12 @@ namespace Spine
         internal bool ended;           // interrupted, replaced or cleared: no longer on its track
         internal float delay;          // queued: starts once the previous entry's TrackTime reaches it
         internal TrackEntry next;
-        internal TrackEntry(int track, Animation animation, bool loop) { TrackIndex = track; Animation = animation; Loop = loop; }
-        public int TrackIndex { get; }
+        internal TrackEntry(Animation animation, bool loop) { Animation = animation; Loop = loop; }
         public Animation Animation { get; }
         public bool Loop { get; set; }
         public float TrackTime { get; internal set; }
         public float MixDuration { get; set; }
         public float AttachmentThreshold { get; set; }
-        public bool IsComplete => completions > 0;
     }
 
     /// <summary>Tracks of one skeleton instance. Update(delta) advances every track by delta * TimeScale.</summary>
@@ -68,14 +66,14 @@ namespace Spine
                 throw new ArgumentException("Animation not found: " + animationName + " (skeleton of " + owner + ")", nameof(animationName));
             while (tracks.Count <= trackIndex) tracks.Add(null);
             End(tracks[trackIndex]);
-            return tracks[trackIndex] = new TrackEntry(trackIndex, animation, loop);
+            return tracks[trackIndex] = new TrackEntry(animation, loop);
         }
 
         /// <summary>Queues an empty animation: it replaces the current entry once that entry's TrackTime reaches
         /// delay (delay &lt;= 0: its duration - mixDuration + delay), then leaves the track after mixDuration.</summary>
         public TrackEntry AddEmptyAnimation(int trackIndex, float mixDuration, float delay)
         {
-            var entry = new TrackEntry(trackIndex, Empty, false) { MixDuration = mixDuration };
+            var entry = new TrackEntry(Empty, false) { MixDuration = mixDuration };
             TrackEntry last = GetCurrent(trackIndex);
             if (last == null)
             {

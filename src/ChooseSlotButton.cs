@@ -164,8 +164,8 @@ public class ChooseSlotButton : MonoBehaviour
                 }
 
                 // The affordability check runs after the recharge switch. If energy is enough, it
-                // turns the collider back on even while recharging.
-                if (price <= GameController.gameController.energyPoint)
+                // turns the collider back on once the button has recharged.
+                if (price <= GameController.gameController.energyPoint && check == 0)
                 {
                     EnableCollision();
                 }
@@ -195,7 +195,7 @@ public class ChooseSlotButton : MonoBehaviour
                 if (price <= GameController.gameController.energyPoint && !GameController.gameController.chiefTower.GetComponent<ChiefController>().playing)
                 {
                     if (img2.activeInHierarchy) img2.SetActive(false);
-                    EnableCollision();
+                    if (check == 0) EnableCollision();
                 }
 
                 if (price > GameController.gameController.energyPoint || GameController.gameController.chiefTower.GetComponent<ChiefController>().playing)

@@ -1859,11 +1859,6 @@ public class GameController : MonoBehaviour
                         MenuController.mc.DoAchievment("Fight For Freedom III", 1);
                     }
                     x2c = 2;
-                    if (goldOfMidas)
-                    {
-                        coinPlay = coinPlay * 2;
-                        luckyCoin = luckyCoin * 2;
-                    }
                     // Chance of a lucky box on a replay rises with the star level: 3 in 10 at star
                     // 0, 1 in 2 at star 1, 2 in 3 at star 2.
                     switch (currentstar)
@@ -1904,6 +1899,12 @@ public class GameController : MonoBehaviour
                                 panelWin.SetActive(true);
                             }
                             break;
+                    }
+                    // After the box, so that its lucky coins are doubled too.
+                    if (goldOfMidas)
+                    {
+                        coinPlay = coinPlay * 2;
+                        luckyCoin = luckyCoin * 2;
                     }
                     coin = coin + coinPlay + luckyCoin;
                     // When no lucky box was opened, luckyCheck keeps its default 0 and only the

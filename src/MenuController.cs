@@ -1050,7 +1050,7 @@ public class MenuController : MonoBehaviour
                     AdsController.Instance.HideBanner();
                     SoundController.instance.PlaySound(soundGame.buttonClick);
                     AchievmentPanel.SetActive(false);
-                    DisableTut(16);
+                    DisableTut(18);
                     StartCoroutine(DisplayText(true, DataString.TUT15, true, -1, "btnOKtut"));
                     PlayerPrefs.SetInt(DataString.TUT, 2);
                     achiscroll.enabled = true;

@@ -203,6 +203,7 @@ public class RabbitController : MonoBehaviour {
                 skillBack = false;
                 healingCheck = false;
                 ninjaCheck = false;
+                shamanCheck = false;
                 knightCheck = false;
                 knightRun = false;
                 knightFinish = false;
@@ -1261,8 +1262,8 @@ public class RabbitController : MonoBehaviour {
         // Also jumps forward (left) by a random 0 to 1 unit.
         float rand = UnityEngine.Random.Range(0, 1f);
 
-        // Lane gaps are not equal: 0.9 between lines 1 and 2, 0.95 between 2 and 3, 1.05 between 3
-        // and 4, and 1.15 between 4 and 5. The outer lanes can only move inward. The middle lanes
+        // Lane gaps are not equal: 0.9 between lines 1 and 2, 0.95 between 2 and 3, and 1.05 between 3
+        // and 4 and between 4 and 5. The outer lanes can only move inward. The middle lanes
         // go up or down, each with a 50% chance, since Range(1, 3) gives 1 or 2.
         switch (line)
         {
@@ -1311,13 +1312,13 @@ public class RabbitController : MonoBehaviour {
 
                 if (chancegoinguptosecond == 2)
                 {
-                    transform.position = new Vector2(transform.position.x - rand, transform.position.y - 1.15f);
+                    transform.position = new Vector2(transform.position.x - rand, transform.position.y - 1.05f);
                     line = 5;
                 }
                 break;
 
             case 5:
-                transform.position = new Vector2(transform.position.x - rand, transform.position.y + 1.15f);
+                transform.position = new Vector2(transform.position.x - rand, transform.position.y + 1.05f);
                 line = 4;
                 break;
         }
@@ -1648,8 +1649,7 @@ public class RabbitController : MonoBehaviour {
             }
         }
         StartCoroutine(DisableGameObject());
-        // Unlike the other deaths, this coin drop does not check sortPlay.
-        if (GameController.gameController.playerSTT == 1)
+        if (GameController.gameController.playerSTT == 1 && GameController.gameController.sortPlay == 1)
         {
             coinTransform = this.transform.position;
             RandomCoin();

@@ -25,8 +25,7 @@ public class SoundController : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Clips are read from the surviving instance, but playback uses this object's au; values
-	/// missing from the switch play nothing.
+	/// Clips are read from the surviving instance, but playback uses this object's au.
 	/// </summary>
 	public void PlaySound (soundGame currentSound) {
 		if (instance != null) {
@@ -60,6 +59,9 @@ public class SoundController : MonoBehaviour {
 					break;
 				case soundGame.archerShoot:
 					au.PlayOneShot (instance.soundarchershoot);
+					break;
+				case soundGame.freezeshoot:
+					au.PlayOneShot (instance.soundFreezeShoot);
 					break;
 				case soundGame.priestStaff:
 					au.PlayOneShot (instance.soundPriestStaff);

@@ -1,6 +1,5 @@
 /// <summary>
-/// The sounds SoundController.PlaySound knows, one for each of its clips. freezeshoot has no case
-/// there, so it plays nothing.
+/// The sounds SoundController.PlaySound knows, one for each of its clips.
 /// </summary>
 public enum soundGame
 {

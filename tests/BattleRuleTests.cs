@@ -101,6 +101,19 @@ public class BattleRuleTests : BattleTest
     }
 
     [Fact]
+    public void GoldOfMidasDoublesAReplaysLuckyCoins()
+    {
+        Play(1, 1, items: "GoldOfMidas@", stars: 2);
+        QuickWin();
+        Seed(1); // a lucky box of 40 coins
+        Assert.True(Until(() => D.Find("GiftOk") != null, 10));
+        Assert.Equal(("+ 80", 380), (Text("GiftText"), GetInt(S.COIN)));
+        Do("click GiftOk");
+        Assert.Equal("+ 0\n+ 80", Text("ScoreText"));
+        NoScriptErrors();
+    }
+
+    [Fact]
     public void AReplaysDiamondBoxIsDoubledOnce()
     {
         Play(1, 1, stars: 2);

@@ -115,6 +115,7 @@ public class TutorialTests : GameTest
         Assert.Equal((32, 1), (Step, GetInt("DAY1" + S.DONE)));
         Tap("OK", "ArchievmentBtntutimg", "OK", "GetBtntutimg", "btnoktakegift", "BackAchievmenttutimg");
         Assert.Equal((38, 1, 2), (Step, GetInt("I am Beginer" + S.DONE), GetInt(S.TUT)));
+        Assert.Null(D.Find("BackAchievmenttutimg")); // the pointer closes with the achievements
         Tap("OK");
         Assert.Equal(100, Step);
         Assert.Null(D.Find("TutPanel"));

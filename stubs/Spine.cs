@@ -212,7 +212,9 @@ namespace Spine.Unity
         internal Spine.Animation FindAnimation(string name) => name != null && animations.TryGetValue(name, out var a) ? a : null;
     }
 
-    public class SkeletonAnimation : MonoBehaviour
+    /// <summary>What SkeletonAnimation and SkeletonGraphic share: the host's data, and a state and skeleton of
+    /// their own, made when first asked for (never copied by Instantiate), the state advancing every frame.</summary>
+    public abstract class SkeletonComponent : MonoBehaviour
     {
         public SkeletonDataAsset skeletonDataAsset;
         [NonSerialized] Spine.AnimationState state;
@@ -222,15 +224,9 @@ namespace Spine.Unity
         void Update() { state?.Update(Time.deltaTime); }
     }
 
-    public class SkeletonGraphic : MonoBehaviour
-    {
-        public SkeletonDataAsset skeletonDataAsset;
-        [NonSerialized] Spine.AnimationState state;
-        [NonSerialized] Spine.Skeleton skeleton;
-        public Spine.AnimationState AnimationState => state ??= new Spine.AnimationState(skeletonDataAsset, name);
-        public Spine.Skeleton Skeleton => skeleton ??= new Spine.Skeleton(skeletonDataAsset, name);
-        void Update() { state?.Update(Time.deltaTime); }
-    }
+    public class SkeletonAnimation : SkeletonComponent { }
+
+    public class SkeletonGraphic : SkeletonComponent { }
 
     /// <summary>Waits until the entry itself completes (a looping one: its current loop; a replaced one never does);
     /// a null entry does not wait.</summary>

@@ -106,6 +106,10 @@ public class MissionInfoPanel : MonoBehaviour
         }
     }
 
+    // The tutorial step at which each shop button answers, the image it closes and the text it shows.
+    static int[] tutSteps = { 4, 9, 14 }, tutImages = { 1, 4, 6 };
+    static string[] tutTexts = { DataString.TUT4, DataString.TUT6, DataString.TUT8 };
+
     /// <summary>
     /// The shop buttons: tab 0 items, 1 skills, 2 army. In the tutorial each answers at its own
     /// step; the army step is set before the tab opens, since ArmyPanel.Start reads it.
@@ -118,29 +122,13 @@ public class MissionInfoPanel : MonoBehaviour
             SoundController.instance.PlaySound(soundGame.buttonClick);
             ShowShop(tab);
         }
-        else if (MenuController.tutcount == 4 && tab == 0)
+        else if (MenuController.tutcount == tutSteps[tab])
         {
             SoundController.instance.PlaySound(soundGame.buttonClick);
-            MenuController.tutcount = 5;
+            MenuController.tutcount++;
             ShowShop(tab);
-            mc.DisableTut(1);
-            mc.StartCoroutine(mc.DisplayText(true, DataString.TUT4, true, -1, "btnOKtut"));
-        }
-        else if (MenuController.tutcount == 9 && tab == 1)
-        {
-            SoundController.instance.PlaySound(soundGame.buttonClick);
-            MenuController.tutcount = 10;
-            ShowShop(tab);
-            mc.DisableTut(4);
-            mc.StartCoroutine(mc.DisplayText(true, DataString.TUT6, true, -1, "btnOKtut"));
-        }
-        else if (MenuController.tutcount == 14 && tab == 2)
-        {
-            SoundController.instance.PlaySound(soundGame.buttonClick);
-            MenuController.tutcount = 15;
-            ShowShop(tab);
-            mc.DisableTut(6);
-            mc.StartCoroutine(mc.DisplayText(true, DataString.TUT8, true, -1, "btnOKtut"));
+            mc.DisableTut(tutImages[tab]);
+            mc.StartCoroutine(mc.DisplayText(true, tutTexts[tab], true, -1, "btnOKtut"));
         }
     }
 

@@ -66,8 +66,6 @@ public static class MenuScene
 
     static Transform Panel(string name, Transform parent) => Ui.Obj(name, parent, false).transform;
 
-    static Button Btn(string name, Transform parent, UnityAction a) => Ui.Button(name, parent, a);
-
     static GameObject Img(string name, Transform parent, bool active = true)
     {
         var g = Ui.Image(name, parent).gameObject;
@@ -111,12 +109,12 @@ public static class MenuScene
         // Start screen, registry, story and skip offer, the wait bar.
         mc.StartPanel = Ui.Obj("StartPanel", canvas);
         Ui.Text("Title", mc.StartPanel.transform, "Defend the lanes");
-        Btn("Start", mc.StartPanel.transform, () => mc.AllButton(0));
+        Ui.Button("Start", mc.StartPanel.transform, () => mc.AllButton(0));
         var reg = Panel("RegistryPanel", canvas);
         mc.RegistryPanel = reg.gameObject;
         Ui.Text("RegistryLabel", reg, "Your name");
         mc.usernamefield = Ui.Add<InputField>("NameField", reg);
-        Btn("Register", reg, mc.RegistryBtn);
+        Ui.Button("Register", reg, mc.RegistryBtn);
         var story = Panel("StoryPanel", canvas);
         mc.StoryPanel = story.gameObject;
         string[] tale = { "The rabbit army marches on the turtles' land.", "The turtle villages fall one by one.",
@@ -131,8 +129,8 @@ public static class MenuScene
         var skip = Panel("SkipTutPanel", canvas);
         mc.SkipTutPanel = skip.gameObject;
         Ui.Text("SkipQuestion", skip, "Skip the tutorial?");
-        Btn("Skip", skip, mc.SkipAllTut);
-        Btn("PlayTutorial", skip, mc.UnSkipAllTut);
+        Ui.Button("Skip", skip, mc.SkipAllTut);
+        Ui.Button("PlayTutorial", skip, mc.UnSkipAllTut);
         var wait = Panel("WaitConnectPanel", canvas);
         mc.WaitConnectPanel = wait.gameObject;
         Ui.Text("Connecting", wait, "Connecting...");
@@ -148,19 +146,19 @@ public static class MenuScene
         mc.starText = Ui.Text("Stars", world);
         mc.avatar = Ui.Image("Avatar", world);
         mc.avatar.gameObject.AddComponent<Button>().onClick.AddListener(mc.SelectAvatar);
-        Btn("BuyCoins", world, () => mc.OpenIapPanel(0));
-        Btn("BuyDiamonds", world, () => mc.OpenIapPanel(1));
-        Btn("BuyEnergy", world, () => mc.OpenIapPanel(2));
-        Btn("BuyMaterials", world, () => mc.OpenIapPanel(3));
-        Btn("Shop", world, () => mc.AllButton(1));
-        Btn("Settings", world, () => mc.AllButton(2));
-        Btn("Survival", world, () => mc.AllButton(3));
-        Btn("More", world, () => mc.AllButton(4));
-        var achiBtn = Btn("Achievements", world, () => mc.AllButton(6));
+        Ui.Button("BuyCoins", world, () => mc.OpenIapPanel(0));
+        Ui.Button("BuyDiamonds", world, () => mc.OpenIapPanel(1));
+        Ui.Button("BuyEnergy", world, () => mc.OpenIapPanel(2));
+        Ui.Button("BuyMaterials", world, () => mc.OpenIapPanel(3));
+        Ui.Button("Shop", world, () => mc.AllButton(1));
+        Ui.Button("Settings", world, () => mc.AllButton(2));
+        Ui.Button("Survival", world, () => mc.AllButton(3));
+        Ui.Button("More", world, () => mc.AllButton(4));
+        var achiBtn = Ui.Button("Achievements", world, () => mc.AllButton(6));
         mc.warningachievment = Img("AchievementBadge", achiBtn.transform, false);
-        var dailyBtn = Btn("DailyGift", world, () => mc.AllButton(7));
+        var dailyBtn = Ui.Button("DailyGift", world, () => mc.AllButton(7));
         mc.warningdailygift = Img("DailyGiftBadge", dailyBtn.transform, false);
-        Btn("Info", world, mc.Info);
+        Ui.Button("Info", world, mc.Info);
         mc.worldscroll = Scroll("WorldMap", world);
         mc.missions = new List<MissionNode>();
         for (int i = 1; i <= 60; i++)
@@ -194,20 +192,20 @@ public static class MenuScene
         }
         mp.survivalObj = Ui.Obj("SurvivalInfo", mp.transform, false);
         Ui.Text("SurvivalText", mp.survivalObj.transform, "Survival: mission after mission, on their hardest waves, until the tower falls.");
-        Btn("Items", mp.transform, () => mp.OpenShop(0));
-        Btn("Skills", mp.transform, () => mp.OpenShop(1));
-        Btn("Army", mp.transform, () => mp.OpenShop(2));
-        Btn("Play", mp.transform, mp.Play);
-        Btn("CloseMission", mp.transform, mp.Close);
+        Ui.Button("Items", mp.transform, () => mp.OpenShop(0));
+        Ui.Button("Skills", mp.transform, () => mp.OpenShop(1));
+        Ui.Button("Army", mp.transform, () => mp.OpenShop(2));
+        Ui.Button("Play", mp.transform, mp.Play);
+        Ui.Button("CloseMission", mp.transform, mp.Close);
         mp.gameObject.SetActive(false);
 
         // Shop: items, skills, army.
         var shop = Ui.Add<ShopPanel>("ShopPanel", canvas);
         mc.shopPanel = shop;
-        Btn("TabItems", shop.transform, () => shop.ChangeTab(0));
-        Btn("TabSkills", shop.transform, () => shop.ChangeTab(1));
-        Btn("TabArmy", shop.transform, () => shop.ChangeTab(2));
-        Btn("CloseShop", shop.transform, shop.Close);
+        Ui.Button("TabItems", shop.transform, () => shop.ChangeTab(0));
+        Ui.Button("TabSkills", shop.transform, () => shop.ChangeTab(1));
+        Ui.Button("TabArmy", shop.transform, () => shop.ChangeTab(2));
+        Ui.Button("CloseShop", shop.transform, shop.Close);
         var itemTab = Ui.Obj("ItemTab", shop.transform, false);
         mc.itemscroll = Scroll("ItemScroll", itemTab.transform);
         Sprite selectSp = Ui.Sprite("select"), selectedSp = Ui.Sprite("selected");
@@ -222,7 +220,7 @@ public static class MenuScene
             io.selectedSp = selectedSp;
             io.selectBtnImg = Ui.Image("Select", io.transform);
             io.selectBtnImg.gameObject.AddComponent<Button>().onClick.AddListener(io.Select);
-            io.btnUnlock = Btn("Unlock", io.transform, io.Unlock).gameObject;
+            io.btnUnlock = Ui.Button("Unlock", io.transform, io.Unlock).gameObject;
             io.lockImg = Img("Lock", io.transform);
         }
         var skillTab = Ui.Obj("SkillTab", shop.transform, false);
@@ -238,7 +236,7 @@ public static class MenuScene
             so.selectedSp = selectedSp;
             so.selectBtnImg = Ui.Image("Select", so.transform);
             so.selectBtnImg.gameObject.AddComponent<Button>().onClick.AddListener(so.Select);
-            so.btnUnlock = Btn("Unlock", so.transform, so.Unlock).gameObject;
+            so.btnUnlock = Ui.Button("Unlock", so.transform, so.Unlock).gameObject;
             so.lockImg = Img("Lock", so.transform);
         }
         var ap = Ui.Add<ArmyPanel>("ArmyTab", shop.transform);
@@ -257,10 +255,10 @@ public static class MenuScene
         for (int i = 0; i < 4; i++)
         {
             int t = i;
-            Btn(tabBtns[i], iap.transform, () => iap.ChangeTab(t));
+            Ui.Button(tabBtns[i], iap.transform, () => iap.ChangeTab(t));
             iap.Tabs.Add(Ui.Obj(tabs[i], iap.transform, false));
         }
-        Btn("ClosePurchase", iap.transform, iap.CloseIAP);
+        Ui.Button("ClosePurchase", iap.transform, iap.CloseIAP);
         // (entry name, tab, what it adds: a PlayerPrefs key, or the pack index on the diamond tab, amount, diamonds or price in $)
         var packs = new (string n, int tab, string key, int number, float price)[]
         {
@@ -288,9 +286,9 @@ public static class MenuScene
         var confirm = Panel("ConfirmPanel", iap.transform);
         iap.confirmPanel = confirm.gameObject;
         Ui.Text("ConfirmQuestion", confirm, "Buy this?");
-        iap.btn1 = Btn("Confirm", confirm, iap.ConfirmBtn).gameObject;
-        iap.btn2 = Btn("Buy", confirm, purchaser.BuyConsumable).gameObject;
-        Btn("CancelConfirm", confirm, iap.CloseConfirmPanel);
+        iap.btn1 = Ui.Button("Confirm", confirm, iap.ConfirmBtn).gameObject;
+        iap.btn2 = Ui.Button("Buy", confirm, purchaser.BuyConsumable).gameObject;
+        Ui.Button("CancelConfirm", confirm, iap.CloseConfirmPanel);
         iap.gameObject.SetActive(false);
 
         // Daily gift: the 28 days come from DailyGift.xml into the grid, cloned from the entry template.
@@ -298,8 +296,8 @@ public static class MenuScene
         mc.DailyPanel = daily.gameObject;
         mc.dailyscroll = Scroll("DailyScroll", daily);
         mc.GridDaily = Ui.Obj("DailyGrid", mc.dailyscroll.transform);
-        Btn("Collect", daily, () => mc.AllButton(8));
-        Btn("CloseDaily", daily, () => mc.AllButton(7));
+        Ui.Button("Collect", daily, () => mc.AllButton(8));
+        Ui.Button("CloseDaily", daily, () => mc.AllButton(7));
         var dayT = Host.NewPrefab("DailyGiftEntry").AddComponent<DailyGiftBouder>();
         dayT.lockImg = Img("Lock", dayT.transform);
         dayT.doneImg = Img("Done", dayT.transform);
@@ -313,20 +311,20 @@ public static class MenuScene
         var frame = Ui.Obj("GiftFrame", take).transform;
         Ui.Image("GiftIcon", frame);
         Ui.Text("GiftAmount", frame);
-        Btn("btnoktakegift", frame, mc.OkTakeGift);
+        Ui.Button("btnoktakegift", frame, mc.OkTakeGift);
 
         // Achievements, from Achievment.xml into the grid, cloned from the entry template.
         var achi = Panel("AchievementPanel", canvas);
         mc.AchievmentPanel = achi.gameObject;
         mc.achiscroll = Scroll("AchievementScroll", achi);
         mc.GridAchi = Ui.Obj("AchievementGrid", mc.achiscroll.transform);
-        Btn("CloseAchievements", achi, () => mc.AllButton(6));
+        Ui.Button("CloseAchievements", achi, () => mc.AllButton(6));
         var achT = Host.NewPrefab("AchievementEntry").AddComponent<AchievmentBouder>();
         achT.nameText = Ui.Text("Name", achT.transform);
         achT.desText = Ui.Text("Description", achT.transform);
         achT.rewardText = Ui.Text("Reward", achT.transform);
         achT.rewardDiamondOrGoldImg = Ui.Image("RewardIcon", achT.transform);
-        achT.btnGet = Btn("GetBtn", achT.transform, achT.GetBtn).gameObject;
+        achT.btnGet = Ui.Button("GetBtn", achT.transform, achT.GetBtn).gameObject;
         achT.doneImg = Img("Done", achT.transform);
         achT.donebouderImg = Img("DoneBorder", achT.transform);
         achT.diamondBtnSp = Ui.Sprite("diamondbtn");
@@ -340,14 +338,14 @@ public static class MenuScene
         mc.btnMusic.gameObject.AddComponent<Button>().onClick.AddListener(() => mc.btnMusicAndSound(0));
         mc.btnSound = Ui.Image("Sound", set);
         mc.btnSound.gameObject.AddComponent<Button>().onClick.AddListener(() => mc.btnMusicAndSound(1));
-        Btn("CloseSettings", set, () => mc.AllButton(2));
+        Ui.Button("CloseSettings", set, () => mc.AllButton(2));
         var info = Panel("InfoPanel", canvas);
         mc.InfoPanel = info.gameObject;
         Ui.Text("About", info, "Place your army on the five lanes and stop the rabbits before they reach the tower.");
-        Btn("CloseInfo", info, mc.Info);
+        Ui.Button("CloseInfo", info, mc.Info);
         var avp = Panel("AvatarPanel", canvas);
         mc.AvatarPanel = avp.gameObject;
-        Btn("CloseAvatar", avp, mc.SelectAvatar);
+        Ui.Button("CloseAvatar", avp, mc.SelectAvatar);
         foreach (var u in Army)
         {
             var ac = Ui.Add<AvatarController>(u.name, avp);
@@ -360,7 +358,7 @@ public static class MenuScene
         mc.selectAvatar = Img("AvatarMark", avp);
         mc.WarningUnlockPanel = Panel("WarningUnlockPanel", canvas).gameObject;
         Ui.Text("UnlockHint", mc.WarningUnlockPanel.transform, "Win the previous mission to unlock this one.");
-        Btn("CloseWarning", mc.WarningUnlockPanel.transform, () => mc.AllButton(9));
+        Ui.Button("CloseWarning", mc.WarningUnlockPanel.transform, () => mc.AllButton(9));
         mc.warningtextobject = Ui.Obj("Warning", canvas, false);
         mc.warningText = Ui.Text("WarningText", mc.warningtextobject.transform);
         Fade(mc.warningtextobject, 1.5f);
@@ -371,13 +369,13 @@ public static class MenuScene
         mc.hand = Img("Hand", tut, false);
         mc.ChiefTut = Img("Chief", tut, false);
         mc.tutText = Ui.Text("TutText", mc.ChiefTut.transform);
-        mc.btnOKTut = Btn("btnOKtut", tut, mc.OkTut).gameObject;
+        mc.btnOKTut = Ui.Button("btnOKtut", tut, mc.OkTut).gameObject;
         mc.btnOKTut.SetActive(false);
         mc.tutImgdisplay = new List<GameObject>();
         foreach (var name in TutTargets)
         {
             string under = name;
-            var b = Btn(name, tut, () => Under(under)?.onClick.Invoke());
+            var b = Ui.Button(name, tut, () => Under(under)?.onClick.Invoke());
             b.gameObject.SetActive(false);
             mc.tutImgdisplay.Add(b.gameObject);
         }
@@ -450,8 +448,8 @@ public static class MenuScene
         Ui.Text("Question", box, "Not enough coins. Unlock with diamonds?");
         Ui.Image("UnitImg", box);
         Ui.Text("DiamondCost", Ui.Obj("Cost", box).transform);
-        Btn("DiamondYes", box, () => ap.UnLockByDiamond(0));
-        Btn("DiamondNo", box, () => ap.UnLockByDiamond(1));
+        Ui.Button("DiamondYes", box, () => ap.UnLockByDiamond(0));
+        Ui.Button("DiamondNo", box, () => ap.UnLockByDiamond(1));
 
         // Upgrade table: bronze, silver and gold (their objects named as their PlayerPrefs keys).
         ap.nameinupgrade = Ui.Image("UpgradeUnitName", up);
@@ -467,13 +465,13 @@ public static class MenuScene
         for (int i = 0; i < 3; i++)
         {
             int m = i;
-            var b = Btn(mats[i], up, () => ap.SelectMaterial(m));
+            var b = Ui.Button(mats[i], up, () => ap.SelectMaterial(m));
             b.transform.position = new Vector3(i * 3f, -4f, 0);
             ap.materials.Add(b.gameObject);
         }
         ap.selectMaterialImg = Img("MaterialMark", up);
-        Btn("DoUpgrade", up, ap.UpGrade);
-        Btn("CloseUpgrade", up, ap.CloseUpgradeTable);
+        Ui.Button("DoUpgrade", up, ap.UpGrade);
+        Ui.Button("CloseUpgrade", up, ap.CloseUpgradeTable);
         ap.effectUpgrade = Img("UpgradeEffect", up, false);
         Fade(ap.effectUpgrade, 1f);
     }

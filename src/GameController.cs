@@ -1821,15 +1821,16 @@ public class GameController : MonoBehaviour
                     {
                         bonusCoin = 100;
                     }
-                    // Gold of Midas doubles the gold collected in play and the lucky coins, and
-                    // gives 200 bonus instead of 100.
+                    // The gold collected in play is already in the wallet. Gold of Midas pays it
+                    // once more, doubles the lucky coins, and gives 200 bonus instead of 100.
                     if (goldOfMidas)
                     {
+                        coin = coin + coinPlay;
                         coinPlay = coinPlay * 2;
                         bonusCoin = 200;
                         luckyCoin = luckyCoin * 2;
                     }
-                    coin = coin + coinPlay + bonusCoin + luckyCoin;
+                    coin = coin + bonusCoin + luckyCoin;
                     switch (luckyCheck)
                     {
                         case 1:
@@ -1900,13 +1901,15 @@ public class GameController : MonoBehaviour
                             }
                             break;
                     }
-                    // After the box, so that its lucky coins are doubled too.
+                    // After the box, so that its lucky coins are doubled too. The gold collected
+                    // in play is already in the wallet, so Gold of Midas pays it once more.
                     if (goldOfMidas)
                     {
+                        coin = coin + coinPlay;
                         coinPlay = coinPlay * 2;
                         luckyCoin = luckyCoin * 2;
                     }
-                    coin = coin + coinPlay + luckyCoin;
+                    coin = coin + luckyCoin;
                     // When no lucky box was opened, luckyCheck keeps its default 0 and only the
                     // collected gold is listed.
                     switch (luckyCheck)
@@ -2414,6 +2417,16 @@ public class GameController : MonoBehaviour
     private void HandleAdRewarded(object sender, Reward reward)
     {
         x2Gift();
+    }
+
+    /// <summary>
+    /// A battle left behind no longer answers the shared video's events.
+    /// </summary>
+    void OnDestroy()
+    {
+        RewardBasedVideoAd.Instance.OnAdLoaded -= this.HandleVideoLoaded;
+        RewardBasedVideoAd.Instance.OnAdClosed -= this.HandleVideoClosed;
+        RewardBasedVideoAd.Instance.OnAdRewarded -= this.HandleAdRewarded;
     }
     #endregion
     /// <summary>

@@ -829,8 +829,9 @@ public class MenuController : MonoBehaviour
                 }
                 worldscroll.enabled = true;
                 // Set when returning from a won mission. The map opens on the following mission if
-                // it is unlocked; otherwise the unlock warning is shown.
-                if (nextmission)
+                // it is unlocked; otherwise the unlock warning is shown. After the last mission
+                // there is none to open.
+                if (nextmission && currentMission < missions.Count)
                 {
                     currentMission++;
                     currentStar = 0;

@@ -29,7 +29,7 @@ public class BattleJobTests : BattleTest
         Assert.True(Until(() => D.Find("LuckyBoxPanel") != null, 3));
         Assert.Equal((1, 1, 1, 1), (GetInt("1" + S.STAR), GetInt(S.STAR), GetInt("2" + S.UNLOCK), GetInt(S.TOTALMISSION)));
         Assert.Equal((12, 3, 1), (GetInt(S.DIAMOND), GetInt(S.SKILLPOINT), GetInt(S.BRONZE)));
-        Assert.Equal(coin + Gc.coinPlay + 100 + 40, GetInt(S.COIN));
+        Assert.Equal(coin + 100 + 40, GetInt(S.COIN)); // the gold collected is already in the wallet
         Assert.Equal((1, 13), (GetInt("Fight For Freedom I" + S.CURRENT), GetInt("Rabbit Hunstreet I" + S.CURRENT)));
         Assert.True(Until(() => D.Find("GiftOk") != null, 8));
         Do("click GiftOk");
@@ -145,11 +145,13 @@ public class BattleJobTests : BattleTest
             Assert.Equal(("310", 10), (Text("CoinText"), Gc.coinPlay));
         }
         Assert.True(Gc.win);
+        Random.InitState(2); // lucky box: 40 coins
         Assert.Empty(Live<Coin>()); // the coin lying there is collected on the win
         Assert.Equal(20, Gc.coinPlay);
         Assert.True(Until(() => D.Find("GiftOk") != null, 10));
         Do("click GiftOk");
-        Assert.StartsWith("+ 20\n", Text("WinPanel/ScoreText"));
+        Assert.Equal("+ 20\n+ 100\n+ 2\n+ 2\n+ 40", Text("WinPanel/ScoreText"));
+        Assert.Equal(320 + 100 + 40, GetInt(S.COIN)); // the wallet, then what the panel lists beyond its gold
         NoScriptErrors();
     }
 
@@ -249,6 +251,14 @@ public class BattleJobTests : BattleTest
         Assert.Null(D.Find("X2Video"));
         Do("click WinPanel/Next", "wait 6");
         Assert.Equal((0, "MISSION 2", "580"), (Host.ActiveScene, Text("MissionName"), Text("WorldPanel/Coins")));
+        Do("click Play", "wait 6"); // the battle left behind no longer answers the video
+        QuickWin();
+        Random.InitState(2);
+        Assert.True(Until(() => D.Find("GiftOk") != null, 10));
+        Do("click GiftOk");
+        var (diamonds, points) = (GetInt(S.DIAMOND), GetInt(S.SKILLPOINT));
+        Do("click X2Video");
+        Assert.Equal((diamonds + 2, points + 2), (GetInt(S.DIAMOND), GetInt(S.SKILLPOINT)));
         NoScriptErrors();
     }
 

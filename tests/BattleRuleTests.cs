@@ -91,12 +91,13 @@ public class BattleRuleTests : BattleTest
     public void GoldOfMidasDoublesTheWinsGold()
     {
         Play(1, 0, items: "GoldOfMidas@");
+        Pools.coinPooler.GetPooledObject().SetActive(true); // a coin lying there is collected on the win: 10 gold
         QuickWin();
         Seed(2); // 40 lucky coins
         Assert.True(Until(() => D.Find("GiftOk") != null, 10));
-        Assert.Equal(("+ 80", 580), (Text("GiftText"), GetInt(S.COIN)));
+        Assert.Equal(("+ 80", 310 + 10 + 200 + 80), (Text("GiftText"), GetInt(S.COIN))); // the gold paid once more
         Do("click GiftOk");
-        Assert.Equal("+ 0\n+ 200\n+ 2\n+ 2\n+ 80", Text("ScoreText"));
+        Assert.Equal("+ 20\n+ 200\n+ 2\n+ 2\n+ 80", Text("ScoreText"));
         NoScriptErrors();
     }
 
@@ -126,6 +127,18 @@ public class BattleRuleTests : BattleTest
         Do("click X2Video");
         Assert.Equal(("+ 0\n+ 10", 20, 2), (Text("ScoreText"), GetInt(S.DIAMOND), GetInt("1" + S.STAR)));
         Assert.Null(D.Find("X2Video"));
+        NoScriptErrors();
+    }
+
+    [Fact]
+    public void NextAfterTheLastMissionOpensTheMapAsHomeDoes()
+    {
+        Play(60, 0);
+        QuickWin();
+        Assert.True(Until(() => D.Find("GiftOk") != null, 10));
+        Do("click GiftOk", "click WinPanel/Next", "wait 6");
+        Assert.Equal((0, "Ann", "1/180"), (Host.ActiveScene, Text("WorldPanel/UserName"), Text("WorldPanel/Stars")));
+        Assert.Null(D.Find("MissionPanel"));
         NoScriptErrors();
     }
 

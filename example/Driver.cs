@@ -268,6 +268,9 @@ public class Driver
         }
         sb.AppendLine("items [" + PlayerPrefs.GetString(DataString.ITEM) + "]  skills [" + PlayerPrefs.GetString(DataString.SKILL)
             + "]  army [" + PlayerPrefs.GetString(DataString.ARMY) + "]");
+        var banner = AdsController.Instance == null ? null
+            : (GoogleMobileAds.Api.BannerView)typeof(AdsController).GetField("banner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AdsController.Instance);
+        sb.AppendLine("ads: full-screen " + GoogleMobileAds.Api.InterstitialAd.ShownCount + "  banner " + (banner != null && banner.IsShowing ? "on" : "off"));
     }
 
     static void Battle(StringBuilder sb)

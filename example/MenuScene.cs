@@ -39,20 +39,20 @@ public static class MenuScene
     static readonly (string name, int price, string info)[] Items =
     {
         (D.DIEFORFREEDOM, 5, "Die For Freedom: the shovel gives back 80% of a unit's price."),
-        (D.MOREPOWER, 10, "More Power: the army hits harder."),
+        (D.MOREPOWER, 10, "More Power: the army costs less energy."),
         (D.EXTREMEPOWER, 20, "Extreme Power: the army hits much harder."),
-        (D.ENERGYBUFF, 10, "Energy Buff: more energy at the start."),
-        (D.GOLDOFMIDAS, 15, "Gold Of Midas: more coins from the rabbits."),
-        (D.LETTHEMDOWN, 15, "Let Them Down: the rabbits come slower."),
+        (D.ENERGYBUFF, 10, "Energy Buff: energy comes back faster."),
+        (D.GOLDOFMIDAS, 15, "Gold Of Midas: a win pays double gold."),
+        (D.LETTHEMDOWN, 15, "Let Them Down: the rabbits are weaker."),
     };
     static readonly (string name, int price, string info)[] Skills =
     {
         (D.FIREBALLS, 300, "Fire Balls: fire rains on every lane."),
         (D.FREEZE, 300, "Freeze: the rabbits stop for a while."),
-        (D.TORNADO, 500, "Tornado: sweeps a lane."),
+        (D.TORNADO, 500, "Tornado: sweeps every lane."),
         (D.POISONEFFECTS, 800, "Poison: hurts the rabbits over time."),
         (D.PUSHTHEMOUT, 1000, "Push Them Out: pushes the rabbits back."),
-        (D.DRAGONTAILS, 1500, "Dragon Tails: a dragon burns the lanes."),
+        (D.DRAGONTAILS, 1500, "Dragon Tails: strikes every rabbit and holds it for a while."),
     };
     // The tutorial images (MenuController.tutImgdisplay) by index, named as the tutorial's hand
     // looks them up; each lies over the button it points at and passes the tap on to it.

@@ -22,6 +22,8 @@ public static class Program
             if (echo) Console.WriteLine("> " + line);
             Console.WriteLine(d.Execute(line));
         }
+        // The end of input quits as "quit" does.
+        if (!d.Done) Console.WriteLine(d.Execute("quit"));
         return 0;
     }
 

@@ -332,7 +332,7 @@ namespace UnityEngine
         }
 
         // ---- Instantiate ----
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var src = original as GameObject ?? (original as Component)?.gameObject;
@@ -355,9 +355,7 @@ namespace UnityEngine
             else
             {
                 t.Attach(parent);
-                if (worldStays) { t.position = st.position; t.rotation = st.rotation; }
             }
-            if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
             foreach (var (s, d) in pairs) CopyFields(s, d, map, 0);
             if (root.Live && Running && root.activeInHierarchy)
             {

@@ -18,7 +18,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Kind.Scene) { }
         internal GameObject(string name, Kind kind)
         {

@@ -1,6 +1,7 @@
 // Stand-in for the Google Mobile Ads Unity plugin (GoogleMobileAds.Api): no network and nothing drawn.
-// A request loads at once (OnAdLoaded raised inside LoadAd); a full-screen ad shown is closed at once
-// (a rewarded video after paying out its reward). ShownCount and IsShowing let tests watch the ads.
+// A request loads at once (OnAdLoaded of the rewarded video raised inside LoadAd); a full-screen ad shown
+// is closed at once (a rewarded video after paying out its reward). ShownCount and IsShowing let the
+// start's `show` watch the ads.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -28,7 +29,6 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed;
         public event EventHandler<Reward> OnAdRewarded;
-        public int ShownCount { get; private set; }
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
@@ -36,14 +36,11 @@ namespace GoogleMobileAds.Api
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
-        public bool IsLoaded() => loaded;
-
         /// <summary>Plays a loaded video to its end: OnAdRewarded, then OnAdClosed. Not loaded: nothing.</summary>
         public void Show()
         {
             if (!loaded) return;
             loaded = false;
-            ShownCount++;
             OnAdRewarded?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
@@ -56,13 +53,10 @@ namespace GoogleMobileAds.Api
         public static int ShownCount;
         public InterstitialAd(string adUnitId) { }
 
-        public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed;
-
         public void LoadAd(AdRequest request)
         {
             if (destroyed) return;
             loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public bool IsLoaded() => loaded && !destroyed;
@@ -73,7 +67,6 @@ namespace GoogleMobileAds.Api
             if (!IsLoaded()) return;
             loaded = false;
             ShownCount++;
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
 
         public void Destroy() { destroyed = true; loaded = false; }
@@ -84,26 +77,22 @@ namespace GoogleMobileAds.Api
         public static readonly AdSize Banner = new AdSize();
     }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 
     public class BannerView
     {
-        bool loaded, destroyed;
+        bool loaded;
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        /// <summary>On screen: loaded, not hidden, not destroyed. A loaded banner shows until Hide.</summary>
+        /// <summary>On screen: loaded and not hidden. A loaded banner shows until Hide.</summary>
         public bool IsShowing { get; private set; }
 
         public void LoadAd(AdRequest request)
         {
-            if (destroyed) return;
             loaded = IsShowing = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
-        public void Show() { IsShowing = loaded && !destroyed; }
+        public void Show() { IsShowing = loaded; }
         public void Hide() { IsShowing = false; }
-        public void Destroy() { destroyed = true; IsShowing = false; }
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
         /// under it become assets too. Instantiate puts its clones in the loaded scene.</summary>
         public static GameObject NewPrefab(string name) => new GameObject(name, Kind.Asset);
         public static void RegisterResource(string path, Object asset) => Resources.assets[path] = asset;
-        public static string ResourcesFolder { get => Resources.Folder; set => Resources.folder = value; }
 
         public static float Step { get; set; } = 0.02f;
         /// <summary>One frame of Step seconds: Start, physics, Update, coroutines, end of frame, destroys, scene load.</summary>
@@ -64,7 +63,6 @@ namespace UnityEngine
         {
             Engine.Clear();
             Resources.assets.Clear();
-            Resources.folder = null;
             PlayerPrefs.Load(null);
             Time.Reset();
             Input.Reset();

@@ -2,7 +2,7 @@
 // world coordinates are the same) and Time.
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
@@ -34,7 +34,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get => scale; set => scale = value < 0 ? 0 : value; }
-        public static float time => (float)gameTime;
         public static int frameCount { get; internal set; }
         internal static void Reset() { gameTime = realTime = 0; scale = 1f; deltaTime = unscaledDeltaTime = 0; frameCount = 0; }
     }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
+    public enum ForceMode2D { Force, Impulse }
 
     public class Rigidbody2D : Component
     {

@@ -9,9 +9,9 @@ using System.Linq;
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined, UserCancelled, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseProcessingResult { Complete }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
+    public enum InitializationFailureReason { NoProductsAvailable }
 
     public static class AppleAppStore { public const string Name = "AppleAppStore"; }
     public static class GooglePlay { public const string Name = "GooglePlay"; }
@@ -46,10 +46,9 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+        internal ProductDefinition(string id, string storeSpecificId) { this.id = id; this.storeSpecificId = storeSpecificId; }
         public string id { get; }
         public string storeSpecificId { get; }
-        public ProductType type { get; }
     }
 
     public class Product
@@ -57,7 +56,6 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition) { this.definition = definition; }
         public ProductDefinition definition { get; }
         public bool availableToPurchase => true;
-        public bool hasReceipt { get; internal set; }
     }
 
     public class ProductCollection
@@ -90,7 +88,7 @@ namespace UnityEngine.Purchasing
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs = null)
         {
             products.RemoveAll(p => p.definition.id == id);
-            products.Add(new Product(new ProductDefinition(id, storeIDs?.For(GooglePlay.Name) ?? id, type)));
+            products.Add(new Product(new ProductDefinition(id, storeIDs?.For(GooglePlay.Name) ?? id)));
             return this;
         }
     }
@@ -121,10 +119,7 @@ namespace UnityEngine.Purchasing
                 else if (!PayForTests)
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                 else
-                {
-                    product.hasReceipt = true;
                     listener.ProcessPurchase(new PurchaseEventArgs(product));
-                }
             }
 
             public T GetExtension<T>() where T : IStoreExtension => this is T extension ? extension : default;

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
         [System.NonSerialized] internal MaterialPropertyBlock block;
         public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties; }
@@ -40,9 +39,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        [System.NonSerialized] bool playing;
-        public bool isPlaying => playing;
-        public void Play() { playing = true; }
+        public void Play() { }
     }
 
     public struct AnimatorStateInfo
@@ -59,17 +56,14 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public AudioClip() { }
         public AudioClip(string name) { this.name = name; }
     }
 
     public class AudioSource : Behaviour
     {
         public bool mute;
-        [System.NonSerialized] bool playing;
-        public bool isPlaying => playing;
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Resources folder and its asset types TextAsset and Sprite: assets the host
-// registered by path (prefabs), text files from Host.ResourcesFolder, blank placeholder sprites.
+// registered by path (prefabs), text files from the program's Resources folder, blank placeholder sprites.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,11 +22,9 @@ namespace UnityEngine
     public static class Resources
     {
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-        internal static string folder;
-        internal static string Folder => folder ?? Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         /// <summary>A registered asset; else a TextAsset from &lt;folder&gt;/&lt;path&gt;.xml|.txt|.json; else, for a
         /// Sprite, a placeholder named after the path (the same object every time).</summary>

@@ -161,8 +161,7 @@ namespace Spine
 
     public class Bone
     {
-        internal Bone(string name, float x, float y) { Name = name; WorldX = x; WorldY = y; }
-        public string Name { get; }
+        internal Bone(float x, float y) { WorldX = x; WorldY = y; }
         /// <summary>Position in skeleton space (relative to the object); the scripts turn it into world
         /// coordinates with the skeleton's transform.TransformPoint.</summary>
         public float WorldX { get; }
@@ -177,7 +176,7 @@ namespace Spine
 
         public Bone FindBone(string boneName)
         {
-            if (data != null && boneName != null && data.bones.TryGetValue(boneName, out var p)) return new Bone(boneName, p.x, p.y);
+            if (data != null && boneName != null && data.bones.TryGetValue(boneName, out var p)) return new Bone(p.x, p.y);
             throw new ArgumentException("Bone not found: " + boneName + " (skeleton of " + owner + ")", nameof(boneName));
         }
     }

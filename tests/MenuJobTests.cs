@@ -1,8 +1,6 @@
 // One test a menu job (issue 5), each run from the start as a new player would, through the typed commands.
 using System;
 using System.IO;
-using System.Reflection;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -28,6 +26,20 @@ public class MenuJobTests : GameTest
         Do("click Start", "wait 4");
         Assert.Equal("Ann", Text("UserName"));
         NoScriptErrors();
+    }
+
+    [Fact]
+    public void TheEndOfInputQuitsAsQuitDoes()
+    {
+        var (input, output, printed) = (Console.In, Console.Out, new StringWriter());
+        Console.SetIn(new StringReader("type NameField Ann\nclick Register\n"));
+        Console.SetOut(printed);
+        try { Program.Main(new[] { PrefsPath }); }
+        finally { Console.SetIn(input); Console.SetOut(output); }
+        Assert.EndsWith("bye", printed.ToString().TrimEnd());
+        D = Program.Boot(PrefsPath);
+        Assert.Equal("Ann", GetString(S.USERNAME));
+        Assert.Null(D.Find("RegistryPanel"));
     }
 
     [Fact]
@@ -258,19 +270,22 @@ public class MenuJobTests : GameTest
     [Fact]
     public void Ads()
     {
-        var banner = (BannerView)typeof(AdsController).GetField("banner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AdsController.Instance);
-        Assert.True(banner.IsShowing);
+        Assert.EndsWith("banner on", AdsLine());
         NewPlayerOnMap();
         Do("click Settings");
-        Assert.False(banner.IsShowing);
-        int shown = InterstitialAd.ShownCount;
+        string shown = AdsLine();
+        Assert.EndsWith("banner off", shown);
         Do("click CloseSettings");
         UnityEngine.Random.InitState(0); // 72: no ad
         Do("click Shop", "click CloseShop");
-        Assert.Equal(shown, InterstitialAd.ShownCount);
+        Assert.Equal(shown, AdsLine());
         UnityEngine.Random.InitState(1); // 24: the full-screen ad
         Do("click Shop");
-        Assert.Equal(shown + 1, InterstitialAd.ShownCount);
+        int count = int.Parse(shown.Split(' ')[2]);
+        Assert.Equal("ads: full-screen " + (count + 1) + "  banner off", AdsLine());
         NoScriptErrors();
     }
+
+    /// <summary>The ads line that <c>show</c> prints in the menu.</summary>
+    string AdsLine() => Array.Find(Do("show").Split('\n'), l => l.StartsWith("ads: "));
 }

@@ -400,9 +400,9 @@ public class ArmyPanel : MonoBehaviour {
                 {
                     SoundController.instance.PlaySound(soundGame.buttonClick);
                     ran = UnityEngine.Random.Range(0, 100);
-                    // Range(0, 100) gives 0 to 99 and the check is <=, so success is cer + 1 out
-                    // of 100, e.g. cer 10 gives 11%.
-                    if (ran <= cer)
+                    // Range(0, 100) gives 0 to 99, so success is cer out of 100, e.g. cer 10 gives
+                    // 10%.
+                    if (ran < cer)
                     {
                         PlayerPrefs.SetInt(armys[current].name + DataString.LEVEL, PlayerPrefs.GetInt(armys[current].name + DataString.LEVEL) + 1);
                         MenuController.mc.DoAchievment("Power Up I", 1);
@@ -463,6 +463,7 @@ public class ArmyPanel : MonoBehaviour {
                             PlayerPrefs.SetInt(armys[current].name + DataString.LEVEL, 1);
                             armys[current].lockImg.gameObject.SetActive(false);
                             armys[current].myImg.color = Color.white;
+                            armys[current].bouderImg.color = Color.white;
                             MenuController.tutcount = 17;
                             MenuController.mc.DisableTut(7);
                             StartCoroutine(MenuController.mc.DisplayText(false, null, false, 19, "selectarmybtnTut"));
@@ -478,6 +479,7 @@ public class ArmyPanel : MonoBehaviour {
                             PlayerPrefs.SetInt(armys[current].name + DataString.LEVEL, 1);
                             armys[current].lockImg.gameObject.SetActive(false);
                             armys[current].myImg.color = Color.white;
+                            armys[current].bouderImg.color = Color.white;
                             MenuController.mc.Displaywarning("SUCCESS", Vector2.zero);
                             MenuController.mc.DisplayComponent();
                             missionpassText.gameObject.SetActive(false);
@@ -504,6 +506,7 @@ public class ArmyPanel : MonoBehaviour {
                         PlayerPrefs.SetInt(armys[current].name + DataString.LEVEL, 1);
                         armys[current].lockImg.gameObject.SetActive(false);
                         armys[current].myImg.color = Color.white;
+                        armys[current].bouderImg.color = Color.white;
                         MenuController.mc.Displaywarning("SUCCESS", Vector2.zero);
                         MenuController.mc.DisplayComponent();
 

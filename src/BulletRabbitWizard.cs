@@ -32,7 +32,7 @@ public class BulletRabbitWizard : MonoBehaviour {
     void Update () {
         if (check) {
             // Step of 0.25 per frame, so speed depends on frame rate.
-            transform.position = Vector2.MoveTowards(transform.position, targetObject.position, 0.25f);
+            transform.position = Vector3.MoveTowards(transform.position, targetObject.position, 0.25f);
             if (transform.position == targetObject.position) {
                 check = false;
                 gameObject.SetActive(false);

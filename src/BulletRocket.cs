@@ -50,7 +50,7 @@ public class BulletRocket : MonoBehaviour {
         if (check) {
             switch (sortBullet) {
                 case 1:
-                    transform.position = Vector2.MoveTowards (transform.position, target, 0.02f);
+                    transform.position = Vector3.MoveTowards (transform.position, new Vector3 (target.x, target.y, transform.position.z), 0.02f);
                     // Only x is compared, so launch happens once x matches, as MoveTowards snaps
                     // onto target within one step.
                     if (transform.position.x == target.x) {
@@ -62,7 +62,7 @@ public class BulletRocket : MonoBehaviour {
                 case 2:
                     // Type 2 moves four times slower than the others, 0.005 against 0.02 per
                     // frame.
-                    transform.position = Vector2.MoveTowards (transform.position, target, 0.005f);
+                    transform.position = Vector3.MoveTowards (transform.position, new Vector3 (target.x, target.y, transform.position.z), 0.005f);
                     if (transform.position.x == target.x) {
                         check = false;
                         col.enabled = true;
@@ -70,7 +70,7 @@ public class BulletRocket : MonoBehaviour {
                     }
                     break;
                 case 3:
-                    transform.position = Vector2.MoveTowards (transform.position, target, 0.02f);
+                    transform.position = Vector3.MoveTowards (transform.position, new Vector3 (target.x, target.y, transform.position.z), 0.02f);
                     if (transform.position.x == target.x) {
                         check = false;
                         col.enabled = true;

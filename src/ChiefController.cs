@@ -214,9 +214,7 @@ public class ChiefController : MonoBehaviour
             }
         }
 
-        // The end point is fixed at x - 5, so the lower lanes reach less far than in the detection
-        // probe. Lane 5 hits only from x-1 to x-5, while detection covered x-1 to x-6.
-        RaycastHit2D[] hit2 = Physics2D.LinecastAll(new Vector2(GameController.gameController.leftPoint.position.x - 0.25f, GameController.gameController.leftPoint.position.y + 0.95f), new Vector2(GameController.gameController.leftPoint.position.x - 5, GameController.gameController.leftPoint.position.y + 0.95f), mask);
+        RaycastHit2D[] hit2 = Physics2D.LinecastAll(new Vector2(GameController.gameController.leftPoint.position.x - 0.25f, GameController.gameController.leftPoint.position.y + 0.95f), new Vector2(GameController.gameController.leftPoint.position.x - 5.25f, GameController.gameController.leftPoint.position.y + 0.95f), mask);
 
         if (hit2.Length > 0)
         {
@@ -232,7 +230,7 @@ public class ChiefController : MonoBehaviour
             }
         }
 
-        RaycastHit2D[] hit3 = Physics2D.LinecastAll(new Vector2(GameController.gameController.leftPoint.position.x - 0.5f, GameController.gameController.leftPoint.position.y), new Vector2(GameController.gameController.leftPoint.position.x - 5, GameController.gameController.leftPoint.position.y), mask);
+        RaycastHit2D[] hit3 = Physics2D.LinecastAll(new Vector2(GameController.gameController.leftPoint.position.x - 0.5f, GameController.gameController.leftPoint.position.y), new Vector2(GameController.gameController.leftPoint.position.x - 5.5f, GameController.gameController.leftPoint.position.y), mask);
 
         if (hit3.Length > 0)
         {
@@ -248,7 +246,7 @@ public class ChiefController : MonoBehaviour
             }
         }
 
-        RaycastHit2D[] hit4 = Physics2D.LinecastAll(new Vector2(GameController.gameController.leftPoint.position.x - 0.75f, GameController.gameController.leftPoint.position.y - 1.05f), new Vector2(GameController.gameController.leftPoint.position.x - 5, GameController.gameController.leftPoint.position.y - 1.05f), mask);
+        RaycastHit2D[] hit4 = Physics2D.LinecastAll(new Vector2(GameController.gameController.leftPoint.position.x - 0.75f, GameController.gameController.leftPoint.position.y - 1.05f), new Vector2(GameController.gameController.leftPoint.position.x - 5.75f, GameController.gameController.leftPoint.position.y - 1.05f), mask);
 
         if (hit4.Length > 0)
         {
@@ -264,7 +262,7 @@ public class ChiefController : MonoBehaviour
             }
         }
 
-        RaycastHit2D[] hit5 = Physics2D.LinecastAll(new Vector2(GameController.gameController.leftPoint.position.x - 1, GameController.gameController.leftPoint.position.y - 2.1f), new Vector2(GameController.gameController.leftPoint.position.x - 5, GameController.gameController.leftPoint.position.y - 2.1f), mask);
+        RaycastHit2D[] hit5 = Physics2D.LinecastAll(new Vector2(GameController.gameController.leftPoint.position.x - 1, GameController.gameController.leftPoint.position.y - 2.1f), new Vector2(GameController.gameController.leftPoint.position.x - 6, GameController.gameController.leftPoint.position.y - 2.1f), mask);
 
         if (hit5.Length > 0)
         {

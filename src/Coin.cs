@@ -83,7 +83,7 @@ public class Coin : MonoBehaviour
         
         if (porn)
         {
-            transform.position = Vector2.MoveTowards(transform.position, ishihara, 0.05f);
+            transform.position = Vector3.MoveTowards(transform.position, ishihara, 0.05f);
             // Snaps to the target once within 0.2 units above it, then enables pickup.
             if (transform.position.y - ishihara.y < 0.2f)
             {

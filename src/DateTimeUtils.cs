@@ -42,7 +42,8 @@ public class DateTimeUtils : MonoBehaviour {
 		int second = timespan.Seconds, minute = timespan.Minutes, hour = timespan.Hours, day = timespan.Days;
 		if (day > 0) {
 			strday = (day + ":");
-		} else if (hour > 0) {
+		}
+		if (day > 0 || hour > 0) {
 			strhour = (hour + ":");
 		}
 		strminute = ((minute >= 10) ? ("" + minute) : ("0" + minute)) + ":";

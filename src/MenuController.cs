@@ -878,9 +878,10 @@ public class MenuController : MonoBehaviour
         skillscroll.horizontalNormalizedPosition = 0;
         if (PlayerPrefs.GetInt(DataString.ENERGY) < 30)
         {
-            // Offline refill: the stored time of the last pause or quit gives a negative minute
-            // duration, so it is negated and divided by 300. For example, a duration of -900
-            // minutes gives energyAdd = 3, and RoundToInt turns 1.6 into 2.
+            // Offline refill: the stored time of the last pause or quit gives a negative duration
+            // in seconds, so it is negated and divided by 300, one energy per 5 minutes as in
+            // addenergy. For example, -900 seconds gives energyAdd = 3, and RoundToInt turns 1.6
+            // into 2.
             energyAdd = (-1f * DateTimeUtils.GetInstance().GetDurationMinute("totaltimewhenout")) / 300f;
             // The refill is capped at 30. A stock of 28 plus 5 earned is stored as 30, not 33.
             if (PlayerPrefs.GetInt(DataString.ENERGY) + Mathf.RoundToInt(energyAdd) <= 30)

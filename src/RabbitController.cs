@@ -74,6 +74,7 @@ public class RabbitController : MonoBehaviour {
     /// </summary>
     int realHealth;
     float reTime;
+    float slowTime;
     int slow;
     [HideInInspector]
     public bool skillBack;
@@ -263,16 +264,19 @@ public class RabbitController : MonoBehaviour {
             StartCoroutine(GameLose());
         }
 
-        // Slow lasts while reTime counts down. CheckSlow sets it to 2 seconds and then restores
-        // normal walking.
+        // Slow lasts while slowTime counts down. CheckSlow sets it to 2 seconds and then restores
+        // normal walking, unless a stun is running; its own end restores the walk.
         if (slow == 1)
         {
-            reTime -= Time.deltaTime;
-            if (reTime <= 0)
+            slowTime -= Time.deltaTime;
+            if (slowTime <= 0)
             {
                 slow = 0;
-                stun = 0;
-                CheckStatus(0f, false);
+                if (!cantMove)
+                {
+                    stun = 0;
+                    CheckStatus(0f, false);
+                }
             }
         }
 
@@ -301,8 +305,8 @@ public class RabbitController : MonoBehaviour {
             }
         }
 
-        // Per-type skill cooldowns. The flag stays true while reTime runs down. reTime is also the
-        // field that the slow timer and Healing, Ninja, Knight and ShamanRevival write to.
+        // Per-type skill cooldowns. The flag stays true while reTime runs down. Healing, Ninja,
+        // Knight and ShamanRevival write to it.
         switch (sortRabbit)
         {
             case 5:
@@ -770,8 +774,7 @@ public class RabbitController : MonoBehaviour {
             yield return new WaitForEndOfFrame();
             StartCoroutine(CheckTranform());
         }
-
-        if (this.transform.position.x < target.x)
+        else if (this.transform.position.x < target.x)
         {
             switch (sortRabbit)
             {
@@ -1831,7 +1834,7 @@ public class RabbitController : MonoBehaviour {
         switch (slow)
         {
             case 0:
-                reTime = 2f;
+                slowTime = 2f;
                 slow = 1;
                 stun = 1;
                 slowlevel = level;
@@ -1839,7 +1842,7 @@ public class RabbitController : MonoBehaviour {
                 break;
 
             case 1:
-                reTime = 2f;
+                slowTime = 2f;
                 break;
         }
     }

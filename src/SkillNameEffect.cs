@@ -46,7 +46,7 @@ public class SkillNameEffect : MonoBehaviour {
 		yield return new WaitForSpineAnimationComplete (sgState.GetCurrent (0));
 		this.gameObject.SetActive(false);
 	}
-	void Disable(){
+	void OnDisable(){
 		sgState.ClearTracks ();
 	}
 }

@@ -23,9 +23,8 @@ public class Spear : MonoBehaviour {
 		}
 	}
 	void Update () {
-		// The angle comes from position plus ten times velocity, not velocity alone, so it also
-		// depends on where the spear is.
-		v_diff = this.transform.position + (Vector3)rid.velocity * 10;
+		// The angle comes from the velocity, so the spear faces the way it flies.
+		v_diff = (Vector3)rid.velocity * 10;
 		atan2 = Mathf.Atan2 (v_diff.y, v_diff.x);
 		this.transform.rotation = Quaternion.Euler (0, 0, atan2 * Mathf.Rad2Deg);
 		// check marks that the spear has risen more than 0.25 above the target; only then does

@@ -1071,9 +1071,6 @@ public class TurtleController : MonoBehaviour
             }
         }
 
-        // StopAllCoroutines here also stops this coroutine once it next yields. The slot is freed
-        // and the unit is parked first, so the final frame only hides it.
-        StopAllCoroutines();
         // Clearing slotUseCheck lets another unit be placed in this slot.
         slot.GetComponent<SlotUseCheck>().slotUseCheck = 0;
         // The unit is moved to a position off the play area so that no lane scan finds it before
@@ -1081,6 +1078,9 @@ public class TurtleController : MonoBehaviour
         transform.position = new Vector2(15f, 15f);
         animationState.SetAnimation(0, idle, true);
         yield return new WaitForEndOfFrame();
+        // Stopped after the last yield, as StopAllCoroutines also ends this coroutine at its next
+        // yield.
+        StopAllCoroutines();
         gameObject.SetActive(false);
     }
 
@@ -1187,8 +1187,9 @@ public class TurtleController : MonoBehaviour
             animationState.SetAnimation(0, skill, false);
             yield return new WaitForSpineAnimationComplete(animationState.GetCurrent(0));
 
-            // The punisher is single use. It disables itself after its one strike and does not
-            // restart.
+            // The punisher is single use. It frees its slot and disables itself after its one
+            // strike and does not restart.
+            slot.GetComponent<SlotUseCheck>().slotUseCheck = 0;
             gameObject.SetActive(false);
         }
         if (check == false)

@@ -232,7 +232,7 @@ public class BattleRuleTests : BattleTest
         Assert.Equal(new[] { Damage("sacrifice") }, hits[1]);
         Assert.Empty(hits[2]);
         Assert.Equal(-Damage("priest"), hits[3][0]); // heals by its damage
-        Assert.Equal((15f, 0), (sacrifice.transform.position.x, Slot(3, 3).slotUseCheck)); // gone from the field
+        Assert.Equal((15f, 0, false), (sacrifice.transform.position.x, Slot(3, 3).slotUseCheck, sacrifice.gameObject.activeSelf)); // gone from the field
         NoScriptErrors();
     }
 
@@ -303,10 +303,13 @@ public class BattleRuleTests : BattleTest
         Quiet();
         Assert.True(Ready("Freeze", 10));
         var r = Rabbit(Pools.rabbitArmoredPooler, 2, 1);
-        Do("wait 1", "tap Freeze", "wait 1.5");
-        float x = r.transform.position.x;
+        var slowed = Rabbit(Pools.rabbitArmoredPooler, 3, 1);
+        Do("wait 1");
+        slowed.CheckSlow(1); // as a snowball does; the slow's 2 s end inside the freeze's 5
+        Do("tap Freeze", "wait 1.5");
+        (float x, float sx) = (r.transform.position.x, slowed.transform.position.x);
         Do("wait 3");
-        Assert.Equal((x, r.healthPoint), (r.transform.position.x, Hp(r)));
+        Assert.Equal((x, r.healthPoint, sx), (r.transform.position.x, Hp(r), slowed.transform.position.x));
         Assert.True(Until(() => r.transform.position.x < x, 3)); // for 5 s
         Assert.True(Ready("DragonTails", 40));
         Quiet();

@@ -1,5 +1,5 @@
 // Rabbit rules a player meets in survival: the ninja lands on the lane it jumps to, a shaman back from the pool summons
-// at once like a new one, and no rabbit, the bomber included, drops a coin there.
+// at once like a new one, and no rabbit, the bomber included, drops a coin there. A slow ending ends no skill cooldown.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -37,6 +37,25 @@ public class RabbitRuleTests : BattleTest
         bomber.addRabbitHealth(1000);
         D.Wait(5);
         Assert.Empty(Live<Coin>());
+        NoScriptErrors();
+    }
+
+    [Fact]
+    public void ASlowEndsNoSkillCooldown()
+    {
+        Play(1, 0);
+        Quiet();
+        var ninja = Rabbit(Pools.rabbitNinjaPooler, 3, -1);
+        D.Wait(0.5f);
+        Random.InitState(0);
+        ninja.addRabbitHealth(1);
+        D.Wait(3);
+        int line = ninja.line;
+        ninja.CheckSlow(1);
+        D.Wait(2.5f);
+        ninja.addRabbitHealth(1); // inside its 5 s cooldown: no jump
+        D.Wait(3);
+        Assert.Equal(line, ninja.line);
         NoScriptErrors();
     }
 }

@@ -26,9 +26,9 @@ public class Coin : MonoBehaviour
 
     public Renderer myRenderer;
 
-    bool porn;
+    bool floating;
 
-    Vector3 ishihara;
+    Vector3 spawnPosition;
 
     bool stop;
 
@@ -40,15 +40,15 @@ public class Coin : MonoBehaviour
         // This only runs while play is active, so pooled coins enabled at other times do nothing.
         if (GameController.gameController!=null && GameController.gameController.gs == GameController.GameState.play)
         {
-            porn = false;
+            floating = false;
             col.enabled = false;
             StartCoroutine(LoadSkeleton());
             transform.position = new Vector3(transform.position.x, transform.position.y, GameController.gameController.rightPoint.position.x * -0.01f);
             // The spawn position is stored as the float-back target.
-            ishihara = transform.position;
+            spawnPosition = transform.position;
             body.gravityScale = 1f;
             body.AddForce(Vector2.up * 200);
-            StartCoroutine(Jav());
+            StartCoroutine(FloatBack());
             StartCoroutine(AutoDestroy());
         }
     }
@@ -81,15 +81,15 @@ public class Coin : MonoBehaviour
             gameObject.SetActive(false);
         }
         
-        if (porn)
+        if (floating)
         {
-            transform.position = Vector3.MoveTowards(transform.position, ishihara, 0.05f);
+            transform.position = Vector3.MoveTowards(transform.position, spawnPosition, 0.05f);
             // Snaps to the target once within 0.2 units above it, then enables pickup.
-            if (transform.position.y - ishihara.y < 0.2f)
+            if (transform.position.y - spawnPosition.y < 0.2f)
             {
-                porn = false;
+                floating = false;
                 col.enabled = true;
-                transform.position = ishihara;
+                transform.position = spawnPosition;
                 anmState.SetAnimation(0, end, true);
             } 
         }
@@ -104,10 +104,10 @@ public class Coin : MonoBehaviour
         GameController.gameController.coinText.text = GameController.gameController.coin.ToString();
     }
 
-    IEnumerator Jav()
+    IEnumerator FloatBack()
     {
         yield return new WaitForSeconds(0.75f);
-        porn = true;
+        floating = true;
         body.gravityScale = 0;
         body.velocity = Vector2.zero;
     }

@@ -51,7 +51,7 @@ public class TurtleController : MonoBehaviour
     
     float rangeCheck;
     Vector2 maxTarget;
-    bool stop, beAttacked;
+    bool stop, defending;
     int beDefense, spearCheck, level;
     GameObject ef1, ef2;
 
@@ -144,7 +144,7 @@ public class TurtleController : MonoBehaviour
                 animationState.Event += TurtleSkill;
                 break;
             case 2:
-                beAttacked = false;
+                defending = false;
                 StartCoroutine(Shield());
                 break;
             case 3:
@@ -360,7 +360,7 @@ public class TurtleController : MonoBehaviour
                         {
                             // Healing uses damage as its amount, so the extremePower bonus also
                             // raises heals.
-                            hits[i].collider.gameObject.GetComponent<TurtleController>().helpTurtleHealth((int)damage);
+                            hits[i].collider.gameObject.GetComponent<TurtleController>().helpTurtleHealth(damage);
 
                             GameObject healingEf = ObjectPoolerManager.Instance.effectHealingPooler.GetPooledObject();
                             healingEf.transform.position = hits[i].collider.gameObject.transform.position;
@@ -427,8 +427,7 @@ public class TurtleController : MonoBehaviour
                             }
                         }
                         // In 6 out of 10 strikes a fixed 500 is passed instead of damage.
-                        int s = Random.Range(0, 10);
-                        if (s < 6)
+                        if (Random.Range(0, 10) < 6)
                         {
                             rabbitController.Shocked();
                             rabbitController.addRabbitHealth(500);
@@ -436,7 +435,7 @@ public class TurtleController : MonoBehaviour
                         else
                         {
                             rabbitController.Shocked();
-                            rabbitController.addRabbitHealth((int)damage);
+                            rabbitController.addRabbitHealth(damage);
                         }
                     }
                     break;
@@ -483,7 +482,7 @@ public class TurtleController : MonoBehaviour
                         {
                             rabbitController = giantHit[i].collider.gameObject.GetComponent<RabbitController>();
                             rabbitController.Shocked();
-                            rabbitController.addRabbitHealth((int)damage);
+                            rabbitController.addRabbitHealth(damage);
                         }
                     }
                     break;
@@ -499,8 +498,7 @@ public class TurtleController : MonoBehaviour
 
                     // A 30 % roll adds 10 at level 3 or 20 at level 6. Other levels never add
                     // anything.
-                    int dmg = Random.Range(0, 10);
-                    if (dmg < 3)
+                    if (Random.Range(0, 10) < 3)
                     {
                         if (level == 3)
                         {
@@ -528,7 +526,7 @@ public class TurtleController : MonoBehaviour
                     {
                         rabbitController = hitPunisher.collider.gameObject.GetComponent<RabbitController>();
                         rabbitController.Shocked();
-                        rabbitController.addRabbitHealth((int)damage);
+                        rabbitController.addRabbitHealth(damage);
                     }
                     break;
                 case 11:
@@ -560,7 +558,7 @@ public class TurtleController : MonoBehaviour
                                 {
                                     rabbitController = FT1[i].collider.gameObject.GetComponent<RabbitController>();
                                     rabbitController.Shocked();
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             break;
@@ -572,7 +570,7 @@ public class TurtleController : MonoBehaviour
                                 {
                                     rabbitController = FT2[i].collider.gameObject.GetComponent<RabbitController>();
                                     rabbitController.Shocked();
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             break;
@@ -584,7 +582,7 @@ public class TurtleController : MonoBehaviour
                                 {
                                     rabbitController = FT3[i].collider.gameObject.GetComponent<RabbitController>();
                                     rabbitController.Shocked();
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             break;
@@ -596,7 +594,7 @@ public class TurtleController : MonoBehaviour
                                 {
                                     rabbitController = FT4[i].collider.gameObject.GetComponent<RabbitController>();
                                     rabbitController.Shocked();
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             break;
@@ -608,7 +606,7 @@ public class TurtleController : MonoBehaviour
                                 {
                                     rabbitController = FT5[i].collider.gameObject.GetComponent<RabbitController>();
                                     rabbitController.Shocked();
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             break;
@@ -658,31 +656,29 @@ public class TurtleController : MonoBehaviour
                             // odds at level 6. Other levels never get it.
                             if (level == 3)
                             {
-                                int cs = Random.Range(0, 10);
-                                if (cs < 2)
+                                if (Random.Range(0, 10) < 2)
                                 {
-                                    rabbitController.addRabbitHealth((int)damage + 500);
+                                    rabbitController.addRabbitHealth(damage + 500);
                                 }
                                 else
                                 {
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             else if (level == 6)
                             {
-                                int cs = Random.Range(0, 10);
-                                if (cs < 3)
+                                if (Random.Range(0, 10) < 3)
                                 {
-                                    rabbitController.addRabbitHealth((int)damage + 500);
+                                    rabbitController.addRabbitHealth(damage + 500);
                                 }
                                 else
                                 {
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             else
                             {
-                                rabbitController.addRabbitHealth((int)damage);
+                                rabbitController.addRabbitHealth(damage);
                             }
                         }
                     }
@@ -700,31 +696,29 @@ public class TurtleController : MonoBehaviour
                             rabbitController.Shocked();
                             if (level == 3)
                             {
-                                int cs = Random.Range(0, 10);
-                                if (cs < 2)
+                                if (Random.Range(0, 10) < 2)
                                 {
-                                    rabbitController.addRabbitHealth((int)damage + 500);
+                                    rabbitController.addRabbitHealth(damage + 500);
                                 }
                                 else
                                 {
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             else if (level == 6)
                             {
-                                int cs = Random.Range(0, 10);
-                                if (cs < 3)
+                                if (Random.Range(0, 10) < 3)
                                 {
-                                    rabbitController.addRabbitHealth((int)damage + 500);
+                                    rabbitController.addRabbitHealth(damage + 500);
                                 }
                                 else
                                 {
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             else
                             {
-                                rabbitController.addRabbitHealth((int)damage);
+                                rabbitController.addRabbitHealth(damage);
                             }
                         }
                     }
@@ -742,31 +736,29 @@ public class TurtleController : MonoBehaviour
                             rabbitController.Shocked();
                             if (level == 3)
                             {
-                                int cs = Random.Range(0, 10);
-                                if (cs < 2)
+                                if (Random.Range(0, 10) < 2)
                                 {
-                                    rabbitController.addRabbitHealth((int)damage + 500);
+                                    rabbitController.addRabbitHealth(damage + 500);
                                 }
                                 else
                                 {
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             else if (level == 6)
                             {
-                                int cs = Random.Range(0, 10);
-                                if (cs < 3)
+                                if (Random.Range(0, 10) < 3)
                                 {
-                                    rabbitController.addRabbitHealth((int)damage + 500);
+                                    rabbitController.addRabbitHealth(damage + 500);
                                 }
                                 else
                                 {
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             else
                             {
-                                rabbitController.addRabbitHealth((int)damage);
+                                rabbitController.addRabbitHealth(damage);
                             }
                         }
                     }
@@ -784,31 +776,29 @@ public class TurtleController : MonoBehaviour
                             rabbitController.Shocked();
                             if (level == 3)
                             {
-                                int cs = Random.Range(0, 10);
-                                if (cs < 2)
+                                if (Random.Range(0, 10) < 2)
                                 {
-                                    rabbitController.addRabbitHealth((int)damage + 500);
+                                    rabbitController.addRabbitHealth(damage + 500);
                                 }
                                 else
                                 {
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             else if (level == 6)
                             {
-                                int cs = Random.Range(0, 10);
-                                if (cs < 3)
+                                if (Random.Range(0, 10) < 3)
                                 {
-                                    rabbitController.addRabbitHealth((int)damage + 500);
+                                    rabbitController.addRabbitHealth(damage + 500);
                                 }
                                 else
                                 {
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             else
                             {
-                                rabbitController.addRabbitHealth((int)damage);
+                                rabbitController.addRabbitHealth(damage);
                             }
                         }
                     }
@@ -826,31 +816,29 @@ public class TurtleController : MonoBehaviour
                             rabbitController.Shocked();
                             if (level == 3)
                             {
-                                int cs = Random.Range(0, 10);
-                                if (cs < 2)
+                                if (Random.Range(0, 10) < 2)
                                 {
-                                    rabbitController.addRabbitHealth((int)damage + 500);
+                                    rabbitController.addRabbitHealth(damage + 500);
                                 }
                                 else
                                 {
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             else if (level == 6)
                             {
-                                int cs = Random.Range(0, 10);
-                                if (cs < 3)
+                                if (Random.Range(0, 10) < 3)
                                 {
-                                    rabbitController.addRabbitHealth((int)damage + 500);
+                                    rabbitController.addRabbitHealth(damage + 500);
                                 }
                                 else
                                 {
-                                    rabbitController.addRabbitHealth((int)damage);
+                                    rabbitController.addRabbitHealth(damage);
                                 }
                             }
                             else
                             {
-                                rabbitController.addRabbitHealth((int)damage);
+                                rabbitController.addRabbitHealth(damage);
                             }
                         }
                     }
@@ -877,19 +865,19 @@ public class TurtleController : MonoBehaviour
     }
 
     /// <summary>
-    /// Polls every 0.2 s. beAttacked records the current pose, so BeDefense runs only on a change
+    /// Polls every 0.2 s. defending records the current pose, so BeDefense runs only on a change
     /// between "enemy in range" and "clear" and does not restart the animation each tick.
     /// </summary>
     IEnumerator Shield()
     {
         yield return new WaitForSeconds(0.2f);
         bool check = Physics2D.Linecast(transform.position, new Vector2(transform.position.x + rangeAttack, transform.position.y), mask);
-        if (check == true && beAttacked == false)
+        if (check == true && defending == false)
         {
             beDefense = 1;
             BeDefense();
         }
-        if (check == false && beAttacked == true)
+        if (check == false && defending == true)
         {
             beDefense = 0;
             BeDefense();
@@ -905,11 +893,11 @@ public class TurtleController : MonoBehaviour
         switch (beDefense)
         {
             case 0:
-                beAttacked = false;
+                defending = false;
                 animationState.SetAnimation(0, idle, true);
                 break;
             case 1:
-                beAttacked = true;
+                defending = true;
                 SoundController.instance.PlaySound(soundGame.shieldDefend);
                 animationState.SetAnimation(0, skill, true);
                 break;
@@ -1019,7 +1007,7 @@ public class TurtleController : MonoBehaviour
 
                         rabbitController = hits[i].collider.gameObject.GetComponent<RabbitController>();
                         rabbitController.Shocked();
-                        rabbitController.addRabbitHealth((int)damage);
+                        rabbitController.addRabbitHealth(damage);
                     
                 }
             }
@@ -1067,7 +1055,7 @@ public class TurtleController : MonoBehaviour
             {
                 rabbitController = hits[i].gameObject.GetComponent<RabbitController>();
                 rabbitController.Shocked();
-                rabbitController.addRabbitHealth((int)damage);
+                rabbitController.addRabbitHealth(damage);
             }
         }
 
@@ -1392,7 +1380,7 @@ public class TurtleController : MonoBehaviour
                         spear.FT(damage, line, hit1[i].collider.transform);
                         ef.SetActive(true);
                         // A yVelo of zero means no usable launch was computed, so the shot falls
-                        // back to a straight upward throw of 4.905.
+                        // back to a straight upward throw of 4.9.
                         if (yVelo != 0)
                         {
                             spear.Shoot(xVelo, yVelo);
@@ -1531,8 +1519,7 @@ public class TurtleController : MonoBehaviour
                 // replaying the skill 1 s in.
                 if (level == 3)
                 {
-                    int s = Random.Range(0, 10);
-                    if (s < 3)
+                    if (Random.Range(0, 10) < 3)
                     {
                         yield return new WaitForSeconds(1f);
                         animationState.SetAnimation(0, skill, false);
@@ -1540,8 +1527,7 @@ public class TurtleController : MonoBehaviour
                 }
                 else if (level == 6)
                 {
-                    int s = Random.Range(0, 10);
-                    if (s < 5)
+                    if (Random.Range(0, 10) < 5)
                     {
                         yield return new WaitForSeconds(1f);
                         animationState.SetAnimation(0, skill, false);
@@ -1566,8 +1552,7 @@ public class TurtleController : MonoBehaviour
                     animationState.SetAnimation(0, skill, false);
                     if (level == 3)
                     {
-                        int s = Random.Range(0, 10);
-                        if (s < 3)
+                        if (Random.Range(0, 10) < 3)
                         {
                             yield return new WaitForSeconds(1f);
                             animationState.SetAnimation(0, skill, false);
@@ -1575,8 +1560,7 @@ public class TurtleController : MonoBehaviour
                     }
                     else if (level == 6)
                     {
-                        int s = Random.Range(0, 10);
-                        if (s < 5)
+                        if (Random.Range(0, 10) < 5)
                         {
                             yield return new WaitForSeconds(1f);
                             animationState.SetAnimation(0, skill, false);
@@ -1606,8 +1590,7 @@ public class TurtleController : MonoBehaviour
                 animationState.SetAnimation(0, skill, false);
                 if (level == 3)
                 {
-                    int s = Random.Range(0, 10);
-                    if (s < 3)
+                    if (Random.Range(0, 10) < 3)
                     {
                         yield return new WaitForSeconds(1f);
                         animationState.SetAnimation(0, skill, false);
@@ -1615,8 +1598,7 @@ public class TurtleController : MonoBehaviour
                 }
                 else if (level == 6)
                 {
-                    int s = Random.Range(0, 10);
-                    if (s < 5)
+                    if (Random.Range(0, 10) < 5)
                     {
                         yield return new WaitForSeconds(1f);
                         animationState.SetAnimation(0, skill, false);
@@ -1641,8 +1623,7 @@ public class TurtleController : MonoBehaviour
                     animationState.SetAnimation(0, skill, false);
                     if (level == 3)
                     {
-                        int s = Random.Range(0, 10);
-                        if (s < 3)
+                        if (Random.Range(0, 10) < 3)
                         {
                             yield return new WaitForSeconds(1f);
                             animationState.SetAnimation(0, skill, false);
@@ -1650,8 +1631,7 @@ public class TurtleController : MonoBehaviour
                     }
                     else if (level == 6)
                     {
-                        int s = Random.Range(0, 10);
-                        if (s < 5)
+                        if (Random.Range(0, 10) < 5)
                         {
                             yield return new WaitForSeconds(1f);
                             animationState.SetAnimation(0, skill, false);

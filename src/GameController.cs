@@ -27,7 +27,7 @@ public class GameController : MonoBehaviour
     [HideInInspector]
     public int shovelChooseCheck;
     private int wavestt;
-    private bool fn;
+    private bool endBannerShown;
     public Text waveText;
     public GameObject wavePanel;
     public GameObject sklWave;
@@ -60,7 +60,7 @@ public class GameController : MonoBehaviour
     [HideInInspector]
     public int luckyCoin;
     public GameObject buttonX2video;
-    private int x2c; //1:luckybox  2:end
+    private int x2Table; //1: first clear  2: replay
     public GameObject buttonUpgrade;
     public Text coinUpgrade;
     public GameObject panelUpgrade;
@@ -76,7 +76,7 @@ public class GameController : MonoBehaviour
     private Vector3 posVector3;
     private GameObject chosenObject;
     private GameObject checkObject;
-    private GameObject s1;
+    private GameObject placedUnit;
     private GameObject ef;
 
     private RaycastHit2D hit;
@@ -161,7 +161,7 @@ public class GameController : MonoBehaviour
     public bool dieForFreedom;
     GoogleMobileAds.Api.RewardBasedVideoAd rewardBasedVideo;
     bool isReward;
-    bool internet;
+    bool videoLoaded;
     public List<int> allE = new List<int>();
 
     public int currentMission;
@@ -171,7 +171,7 @@ public class GameController : MonoBehaviour
     private Transform target;
     private int tutlv;
     private bool testCheck;
-    private int cc;
+    private int charIndex;
     public Text textTutorial;
     public GameObject buttonTutOk, fullArmySheldon, fullSlot, fullEnergy, fakeSheldonArcher, fakeSheldonShield, fakeSlotArcher, fakeSlotShield, fakeUpgrade, fakeSkill;
     public GameObject slot23, slot24;
@@ -444,7 +444,7 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// Typewriter effect in realtime waits, so it runs while the tutorial has timeScale at 0. The
-    /// text must be non-empty because its last character is indexed. cc is a field, reset to 0 only
+    /// text must be non-empty because its last character is indexed. charIndex is a field, reset to 0 only
     /// when the OK button is shown.
     /// </summary>
     IEnumerator DisplayText(bool talk, string textTut, bool btnOk)
@@ -453,20 +453,20 @@ public class GameController : MonoBehaviour
 
         while (talk)
         {
-            if (cc < textTut.Length - 1)
+            if (charIndex < textTut.Length - 1)
             {
                 yield return new WaitForSecondsRealtime(0.01f);
-                textTutorial.text += textTut[cc];
-                cc++;
+                textTutorial.text += textTut[charIndex];
+                charIndex++;
             }
             else
             {
                 talk = false;
-                textTutorial.text += textTut[cc];
+                textTutorial.text += textTut[charIndex];
                 yield return new WaitForSecondsRealtime(0.5f);
                 if (btnOk)
                 {
-                    cc = 0;
+                    charIndex = 0;
                     buttonTutOk.SetActive(true);
                 }
             }
@@ -639,13 +639,13 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// Shows the wave banner for 2 s after an optional delay. Normal waves show a 1-based number
-    /// (sttwave + 1). The end banner leaves the number blank and sets fn so it is not shown again.
+    /// (sttwave + 1). The end banner leaves the number blank and sets endBannerShown so it is not shown again.
     /// </summary>
-    IEnumerator WaveShow(bool str, float time, int sttwave, bool end)
+    IEnumerator WaveShow(bool delayed, float delay, int sttwave, bool end)
     {
-        if (str)
+        if (delayed)
         {
-            yield return new WaitForSeconds(time);
+            yield return new WaitForSeconds(delay);
         }
         wavePanel.SetActive(true);
         if (!end)
@@ -656,8 +656,8 @@ public class GameController : MonoBehaviour
         if (end)
         {
             ws.fl = 2;
-            waveText.text = string.Empty.ToString();
-            fn = true;
+            waveText.text = string.Empty;
+            endBannerShown = true;
         }
 
         yield return new WaitForSeconds(2);
@@ -737,28 +737,28 @@ public class GameController : MonoBehaviour
                         // Random.Range(1, 6) gives 1..5. The pick maps to lanes 3, 2, 1, 4, 5,
                         // with each lane offset from the spawn point so lanes above lane 3 shift
                         // up and right and lanes below shift down and left.
-                        int line = Random.Range(1, 6);
-                        if (line == 1)
+                        int lanePick = Random.Range(1, 6);
+                        if (lanePick == 1)
                         {
                             e.transform.position = spawnEnemyTransform.transform.position;
                             rabbitController.line = 3;
                         }
-                        if (line == 2)
+                        if (lanePick == 2)
                         {
                             e.transform.position = new Vector2(spawnEnemyTransform.position.x + 0.125f, spawnEnemyTransform.position.y + 0.95f);
                             rabbitController.line = 2;
                         }
-                        if (line == 3)
+                        if (lanePick == 3)
                         {
                             e.transform.position = new Vector2(spawnEnemyTransform.position.x + 0.25f, spawnEnemyTransform.position.y + 1.85f);
                             rabbitController.line = 1;
                         }
-                        if (line == 4)
+                        if (lanePick == 4)
                         {
                             e.transform.position = new Vector2(spawnEnemyTransform.position.x - 0.125f, spawnEnemyTransform.position.y - 1.05f);
                             rabbitController.line = 4;
                         }
-                        if (line == 5)
+                        if (lanePick == 5)
                         {
                             e.transform.position = new Vector2(spawnEnemyTransform.position.x - 0.25f, spawnEnemyTransform.position.y - 2.1f);
                             rabbitController.line = 5;
@@ -811,8 +811,8 @@ public class GameController : MonoBehaviour
                 else
                 {
                     SpawnAll();
-                    // fn is set by the end banner, so the final-wave banner is shown once.
-                    if (!fn)
+                    // endBannerShown is set by the end banner, so the final-wave banner is shown once.
+                    if (!endBannerShown)
                     {
                         StartCoroutine(WaveShow(false, 0, wavestt, true));
                     }
@@ -821,7 +821,7 @@ public class GameController : MonoBehaviour
             case 2:
                 if (!spawnall)
                 {
-                    fn = false;
+                    endBannerShown = false;
                     if (numberUnit > 0)
                     {
                         switch (WaveController.missions[currentMission].star[2].wave[currentwave].nameUnit[currentunit])
@@ -868,28 +868,28 @@ public class GameController : MonoBehaviour
                         }
 
                         rabbitController = e.GetComponent<RabbitController>();
-                        int line = Random.Range(1, 6);
-                        if (line == 1)
+                        int lanePick = Random.Range(1, 6);
+                        if (lanePick == 1)
                         {
                             e.transform.position = spawnEnemyTransform.transform.position;
                             rabbitController.line = 3;
                         }
-                        if (line == 2)
+                        if (lanePick == 2)
                         {
                             e.transform.position = new Vector2(spawnEnemyTransform.position.x + 0.125f, spawnEnemyTransform.position.y + 0.95f);
                             rabbitController.line = 2;
                         }
-                        if (line == 3)
+                        if (lanePick == 3)
                         {
                             e.transform.position = new Vector2(spawnEnemyTransform.position.x + 0.25f, spawnEnemyTransform.position.y + 1.85f);
                             rabbitController.line = 1;
                         }
-                        if (line == 4)
+                        if (lanePick == 4)
                         {
                             e.transform.position = new Vector2(spawnEnemyTransform.position.x - 0.125f, spawnEnemyTransform.position.y - 1.05f);
                             rabbitController.line = 4;
                         }
-                        if (line == 5)
+                        if (lanePick == 5)
                         {
                             e.transform.position = new Vector2(spawnEnemyTransform.position.x - 0.25f, spawnEnemyTransform.position.y - 2.1f);
                             rabbitController.line = 5;
@@ -933,7 +933,7 @@ public class GameController : MonoBehaviour
                 else
                 {
                     SpawnAll();
-                    if (!fn)
+                    if (!endBannerShown)
                     {
                         wavestt++;
                         StartCoroutine(WaveShow(false, 5, wavestt, true));
@@ -1003,28 +1003,28 @@ public class GameController : MonoBehaviour
                     }
 
                     rabbitController = e.GetComponent<RabbitController>();
-                    int line = Random.Range(1, 6);
-                    if (line == 1)
+                    int lanePick = Random.Range(1, 6);
+                    if (lanePick == 1)
                     {
                         e.transform.position = spawnEnemyTransform.transform.position;
                         rabbitController.line = 3;
                     }
-                    if (line == 2)
+                    if (lanePick == 2)
                     {
                         e.transform.position = new Vector2(spawnEnemyTransform.position.x + 0.125f, spawnEnemyTransform.position.y + 0.95f);
                         rabbitController.line = 2;
                     }
-                    if (line == 3)
+                    if (lanePick == 3)
                     {
                         e.transform.position = new Vector2(spawnEnemyTransform.position.x + 0.25f, spawnEnemyTransform.position.y + 1.85f);
                         rabbitController.line = 1;
                     }
-                    if (line == 4)
+                    if (lanePick == 4)
                     {
                         e.transform.position = new Vector2(spawnEnemyTransform.position.x - 0.125f, spawnEnemyTransform.position.y - 1.05f);
                         rabbitController.line = 4;
                     }
-                    if (line == 5)
+                    if (lanePick == 5)
                     {
                         e.transform.position = new Vector2(spawnEnemyTransform.position.x - 0.25f, spawnEnemyTransform.position.y - 2.1f);
                         rabbitController.line = 5;
@@ -1086,28 +1086,28 @@ public class GameController : MonoBehaviour
                     }
 
                     rabbitController = e.GetComponent<RabbitController>();
-                    int line = Random.Range(1, 6);
-                    if (line == 1)
+                    int lanePick = Random.Range(1, 6);
+                    if (lanePick == 1)
                     {
                         e.transform.position = spawnEnemyTransform.transform.position;
                         rabbitController.line = 3;
                     }
-                    if (line == 2)
+                    if (lanePick == 2)
                     {
                         e.transform.position = new Vector2(spawnEnemyTransform.position.x + 0.125f, spawnEnemyTransform.position.y + 0.95f);
                         rabbitController.line = 2;
                     }
-                    if (line == 3)
+                    if (lanePick == 3)
                     {
                         e.transform.position = new Vector2(spawnEnemyTransform.position.x + 0.25f, spawnEnemyTransform.position.y + 1.85f);
                         rabbitController.line = 1;
                     }
-                    if (line == 4)
+                    if (lanePick == 4)
                     {
                         e.transform.position = new Vector2(spawnEnemyTransform.position.x - 0.125f, spawnEnemyTransform.position.y - 1.05f);
                         rabbitController.line = 4;
                     }
-                    if (line == 5)
+                    if (lanePick == 5)
                     {
                         e.transform.position = new Vector2(spawnEnemyTransform.position.x - 0.25f, spawnEnemyTransform.position.y - 2.1f);
                         rabbitController.line = 5;
@@ -1373,12 +1373,12 @@ public class GameController : MonoBehaviour
                         hit = Physics2D.Raycast(posVector3, Vector2.zero, 20, layerMaskUp);
                         if (hit.collider != null && hit.collider.gameObject != checkObject && chosenObject != null)
                         {
-                            GameObject cc = hit.collider.gameObject;
-                            slotUseCheck = cc.GetComponent<SlotUseCheck>();
+                            GameObject slot = hit.collider.gameObject;
+                            slotUseCheck = slot.GetComponent<SlotUseCheck>();
                             chooseSlotButton = checkObject.GetComponent<ChooseSlotButton>();
-                            if (pickObject.activeInHierarchy && cc.tag == "Slot")
+                            if (pickObject.activeInHierarchy && slot.tag == "Slot")
                             {
-                                if (cc.name == "Slot (23)")
+                                if (slot.name == "Slot (23)")
                                 {
                                     pickObject.SetActive(false);
                                     net.SetActive(false);
@@ -1386,16 +1386,16 @@ public class GameController : MonoBehaviour
                                     {
                                         ef = ObjectPoolerManager.Instance.effectPutPooler.GetPooledObject();
                                         ef.GetComponent<EffectTime>().line = slotUseCheck.line;
-                                        ef.transform.position = cc.transform.position;
+                                        ef.transform.position = slot.transform.position;
                                         ef.SetActive(true);
                                         SoundController.instance.PlaySound(soundGame.putSheldon);
-                                        s1 = ObjectPoolerManager.Instance.archerPooler.GetPooledObject();
-                                        turtleController = s1.GetComponent<TurtleController>();
+                                        placedUnit = ObjectPoolerManager.Instance.archerPooler.GetPooledObject();
+                                        turtleController = placedUnit.GetComponent<TurtleController>();
                                         turtleController.line = slotUseCheck.line;
-                                        turtleController.slot = cc;
-                                        s1.transform.position = cc.transform.position;
-                                        s1.SetActive(true);
-                                        slotUseCheck.turtleController = s1;
+                                        turtleController.slot = slot;
+                                        placedUnit.transform.position = slot.transform.position;
+                                        placedUnit.SetActive(true);
+                                        slotUseCheck.turtleController = placedUnit;
                                         slotUseCheck.slotUseCheck = 1;
                                         chooseSlotButton.timeReCharge = turtleController.reCharge;
                                         chooseSlotButton.SetTime();
@@ -1410,7 +1410,7 @@ public class GameController : MonoBehaviour
                                         tutlv++;
                                         SetText("Now, you have Archer Sheldon to protect Tower.Beside of that control, you can drag selected army and drop it in Battle Arena to put out.", true, true, true);
                                     }
-                                    cc = null;
+                                    slot = null;
                                     serialChooseCheck = 0;
                                     net.SetActive(false);
                                     chosenObject = null;
@@ -1426,12 +1426,12 @@ public class GameController : MonoBehaviour
                         hit = Physics2D.Raycast(posVector3, Vector2.zero, 20, layerMaskUp);
                         if (hit.collider != null && hit.collider.gameObject != checkObject && chosenObject != null)
                         {
-                            GameObject cc = hit.collider.gameObject;
-                            slotUseCheck = cc.GetComponent<SlotUseCheck>();
+                            GameObject slot = hit.collider.gameObject;
+                            slotUseCheck = slot.GetComponent<SlotUseCheck>();
                             chooseSlotButton = checkObject.GetComponent<ChooseSlotButton>();
-                            if (pickObject.activeInHierarchy && cc.tag == "Slot")
+                            if (pickObject.activeInHierarchy && slot.tag == "Slot")
                             {
-                                if (cc.name == "Slot (24)")
+                                if (slot.name == "Slot (24)")
                                 {
                                     switch (slotUseCheck.slotUseCheck)
                                     {
@@ -1445,16 +1445,16 @@ public class GameController : MonoBehaviour
                                             {
                                                 ef = ObjectPoolerManager.Instance.effectPutPooler.GetPooledObject();
                                                 ef.GetComponent<EffectTime>().line = slotUseCheck.line;
-                                                ef.transform.position = cc.transform.position;
+                                                ef.transform.position = slot.transform.position;
                                                 ef.SetActive(true);
                                                 SoundController.instance.PlaySound(soundGame.putSheldon);
-                                                s1 = ObjectPoolerManager.Instance.shieldPooler.GetPooledObject();
-                                                turtleController = s1.GetComponent<TurtleController>();
+                                                placedUnit = ObjectPoolerManager.Instance.shieldPooler.GetPooledObject();
+                                                turtleController = placedUnit.GetComponent<TurtleController>();
                                                 turtleController.line = slotUseCheck.line;
-                                                turtleController.slot = cc;
-                                                s1.transform.position = cc.transform.position;
-                                                s1.SetActive(true);
-                                                slotUseCheck.turtleController = s1;
+                                                turtleController.slot = slot;
+                                                placedUnit.transform.position = slot.transform.position;
+                                                placedUnit.SetActive(true);
+                                                slotUseCheck.turtleController = placedUnit;
                                                 slotUseCheck.slotUseCheck = 1;
                                                 chooseSlotButton.timeReCharge = turtleController.reCharge;
                                                 chooseSlotButton.SetTime();
@@ -1469,7 +1469,7 @@ public class GameController : MonoBehaviour
                                                 SetText("Each of sheldon have different ability.Based on your situation, choose the right sheldon army.", true, true, true);
                                                 tutlv++;
                                             }
-                                            cc = null;
+                                            slot = null;
                                             serialChooseCheck = 0;
                                             net.SetActive(false);
                                             chosenObject = null;
@@ -1505,12 +1505,12 @@ public class GameController : MonoBehaviour
                     }
                     if (hit.collider != null && hit.collider.gameObject != checkObject && chosenObject != null)
                     {
-                        GameObject cc = hit.collider.gameObject;
-                        slotUseCheck = cc.GetComponent<SlotUseCheck>();
+                        GameObject slot = hit.collider.gameObject;
+                        slotUseCheck = slot.GetComponent<SlotUseCheck>();
                         chooseSlotButton = checkObject.GetComponent<ChooseSlotButton>();
                         if (pickObject.activeInHierarchy || selectDestroy.activeInHierarchy)
                         {
-                            if (cc.tag == "Slot")
+                            if (slot.tag == "Slot")
                             {
                                 // slotUseCheck 0 is an empty slot and takes a unit. 1 is occupied
                                 // and can only be cleared with the shovel; any other mismatch just
@@ -1524,7 +1524,7 @@ public class GameController : MonoBehaviour
                                         {
                                             ef = ObjectPoolerManager.Instance.effectPutPooler.GetPooledObject();
                                             ef.GetComponent<EffectTime>().line = slotUseCheck.line;
-                                            ef.transform.position = cc.transform.position;
+                                            ef.transform.position = slot.transform.position;
                                             ef.SetActive(true);
                                             SoundController.instance.PlaySound(soundGame.putSheldon);
                                             // sortTurtleObject selects the defender pool. The
@@ -1534,52 +1534,52 @@ public class GameController : MonoBehaviour
                                             switch (chooseSlotButton.sortTurtleObject)
                                             {
                                                 case 1:
-                                                    s1 = ObjectPoolerManager.Instance.priestPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.priestPooler.GetPooledObject();
                                                     break;
                                                 case 2:
-                                                    s1 = ObjectPoolerManager.Instance.shieldPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.shieldPooler.GetPooledObject();
                                                     break;
                                                 case 3:
-                                                    s1 = ObjectPoolerManager.Instance.archerPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.archerPooler.GetPooledObject();
                                                     break;
                                                 case 4:
-                                                    s1 = ObjectPoolerManager.Instance.paladinPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.paladinPooler.GetPooledObject();
                                                     break;
                                                 case 5:
-                                                    s1 = ObjectPoolerManager.Instance.magePooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.magePooler.GetPooledObject();
                                                     break;
                                                 case 6:
-                                                    s1 = ObjectPoolerManager.Instance.sacrificePooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.sacrificePooler.GetPooledObject();
                                                     break;
                                                 case 7:
-                                                    s1 = ObjectPoolerManager.Instance.snowballGunPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.snowballGunPooler.GetPooledObject();
                                                     break;
                                                 case 8:
-                                                    s1 = ObjectPoolerManager.Instance.giantPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.giantPooler.GetPooledObject();
                                                     break;
                                                 case 9:
-                                                    s1 = ObjectPoolerManager.Instance.darkArcherPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.darkArcherPooler.GetPooledObject();
                                                     break;
                                                 case 11:
-                                                    s1 = ObjectPoolerManager.Instance.rocketPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.rocketPooler.GetPooledObject();
                                                     break;
                                                 case 12:
-                                                    s1 = ObjectPoolerManager.Instance.fireTouchPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.fireTouchPooler.GetPooledObject();
                                                     break;
 
                                                 case 13:
-                                                    s1 = ObjectPoolerManager.Instance.spearPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.spearPooler.GetPooledObject();
                                                     break;
                                                 case 14:
-                                                    s1 = ObjectPoolerManager.Instance.wizardPooler.GetPooledObject();
+                                                    placedUnit = ObjectPoolerManager.Instance.wizardPooler.GetPooledObject();
                                                     break;
                                             }
-                                            turtleController = s1.GetComponent<TurtleController>();
+                                            turtleController = placedUnit.GetComponent<TurtleController>();
                                             turtleController.line = slotUseCheck.line;
-                                            turtleController.slot = cc;
-                                            s1.transform.position = cc.transform.position;
-                                            s1.SetActive(true);
-                                            slotUseCheck.turtleController = s1;
+                                            turtleController.slot = slot;
+                                            placedUnit.transform.position = slot.transform.position;
+                                            placedUnit.SetActive(true);
+                                            slotUseCheck.turtleController = placedUnit;
                                             slotUseCheck.slotUseCheck = 1;
                                             chooseSlotButton.timeReCharge = turtleController.reCharge;
                                             chooseSlotButton.SetTime();
@@ -1589,7 +1589,7 @@ public class GameController : MonoBehaviour
                                             energyPointText.text = energyPoint + " / " + maxEnergyPoint;
                                             energyFill.fillAmount = energyPoint / maxEnergyPoint;
                                         }
-                                        cc = null;
+                                        slot = null;
                                         break;
                                     case 1:
                                         selectDestroy.SetActive(false);
@@ -1597,7 +1597,7 @@ public class GameController : MonoBehaviour
                                         if (chooseSlotButton.serialSlot == 10)
                                         {
                                             GameObject effect = ObjectPoolerManager.Instance.effectRabbitShamanPooler.GetPooledObject();
-                                            effect.transform.position = new Vector2(cc.transform.position.x + 0.1f, cc.transform.position.y + 0.3f);
+                                            effect.transform.position = new Vector2(slot.transform.position.x + 0.1f, slot.transform.position.y + 0.3f);
                                             effect.GetComponent<EffectTime>().line = slotUseCheck.line;
                                             effect.SetActive(true);
                                             slotUseCheck.turtleController.SetActive(false);
@@ -1615,7 +1615,7 @@ public class GameController : MonoBehaviour
                                                 RePay(slotUseCheck.turtleController.GetComponent<TurtleController>().price * 80 / 100);
                                             }
                                         }
-                                        cc = null;
+                                        slot = null;
                                         break;
                                 }
                             }
@@ -1674,7 +1674,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void RePay(int price)
     {
-        energyPoint += price; ;
+        energyPoint += price;
         if (energyPoint > maxEnergyPoint)
         {
             energyPoint = maxEnergyPoint;
@@ -1772,7 +1772,7 @@ public class GameController : MonoBehaviour
                 selectDestroy.SetActive(false);
                 net.SetActive(false);
                 // The x2 button is offered only if a rewarded video has loaded at least once.
-                if (internet)
+                if (videoLoaded)
                 {
                     buttonX2video.SetActive(true);
                 }
@@ -1794,7 +1794,7 @@ public class GameController : MonoBehaviour
                 // and a mission count.
                 if (PlayerPrefs.GetInt(MenuController.currentMission + DataString.STAR) == 0)
                 {
-                    x2c = 1;
+                    x2Table = 1;
                     panelLuckyBox.SetActive(true);
                     Gift();
                     PlayerPrefs.SetInt(MenuController.currentMission + DataString.STAR, 1);
@@ -1859,7 +1859,7 @@ public class GameController : MonoBehaviour
                         MenuController.mc.DoAchievment("Fight For Freedom II", 1);
                         MenuController.mc.DoAchievment("Fight For Freedom III", 1);
                     }
-                    x2c = 2;
+                    x2Table = 2;
                     // Chance of a lucky box on a replay rises with the star level: 3 in 10 at star
                     // 0, 1 in 2 at star 1, 2 in 3 at star 2.
                     switch (currentstar)
@@ -1877,8 +1877,7 @@ public class GameController : MonoBehaviour
                             }
                             break;
                         case 1:
-                            int ran1 = Random.Range(0, 2);
-                            if (ran1 == 0)
+                            if (Random.Range(0, 2) == 0)
                             {
                                 panelLuckyBox.SetActive(true);
                                 Gift();
@@ -1889,8 +1888,7 @@ public class GameController : MonoBehaviour
                             }
                             break;
                         case 2:
-                            int ran2 = Random.Range(0, 3);
-                            if (ran2 < 2)
+                            if (Random.Range(0, 3) < 2)
                             {
                                 panelLuckyBox.SetActive(true);
                                 Gift();
@@ -1970,8 +1968,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void Gift()
     {
-        int mate = Random.Range(0, 10);
-        if (mate == 0)
+        if (Random.Range(0, 10) == 0)
         {
             luckyCheck = 3;
         }
@@ -2218,8 +2215,7 @@ public class GameController : MonoBehaviour
         }
         panelPause.SetActive(true);
         SoundController.instance.PlaySound(soundGame.buttonClick);
-        int random = Random.Range(0, 5);
-        if (random == 0)
+        if (Random.Range(0, 5) == 0)
         {
             AdsController.Instance.ShowFull();
         }
@@ -2393,12 +2389,12 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// Close and reward handlers are attached only once an ad has loaded and are removed again on
-    /// close. Each loaded ad therefore has exactly one set of handlers. internet is what lets
+    /// close. Each loaded ad therefore has exactly one set of handlers. videoLoaded is what lets
     /// SetWin offer the x2 button.
     /// </summary>
     private void HandleVideoLoaded(object sender, System.EventArgs eventArgs)
     {
-        internet = true;
+        videoLoaded = true;
         this.rewardBasedVideo.OnAdClosed += this.HandleVideoClosed;
         this.rewardBasedVideo.OnAdRewarded += this.HandleAdRewarded;
     }
@@ -2432,12 +2428,12 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// Doubles rewards by granting the already-paid amounts a second time, then doubling the
     /// displayed figures. For example, coinPlay 150, bonus 100 and lucky 40 add 290 more coins, and
-    /// the panel then reads +300, +200 and +80. x2c 1 is the first-clear table and 2 is the replay
+    /// the panel then reads +300, +200 and +80. x2Table 1 is the first-clear table and 2 is the replay
     /// table; luckyCheck picks the row set, as in SetWin.
     /// </summary>
     private void x2Gift()
     {
-        switch (x2c)
+        switch (x2Table)
         {
             case 1:
                 switch (luckyCheck)

@@ -101,7 +101,7 @@ public class RabbitController : MonoBehaviour {
     Skeleton skeleton;
     GameObject rabbitRevival;
     SlotUseCheck slotUseCheck;
-    Vector3 coinTransform;
+    Vector3 coinPosition;
     int slowlevel;
 
     private void OnEnable()
@@ -413,13 +413,13 @@ public class RabbitController : MonoBehaviour {
                     Collider2D[] chelp = Physics2D.OverlapCircleAll(this.transform.position, rangeAttack, maskSpecial);
                     if (chelp.Length > 0)
                     {
-                        for (int runt = 0; runt < chelp.Length; runt++)
+                        for (int i = 0; i < chelp.Length; i++)
                         {
-                            chelp[runt].gameObject.GetComponent<RabbitController>().helpRabbitHealth(10);
+                            chelp[i].gameObject.GetComponent<RabbitController>().helpRabbitHealth(10);
 
                             GameObject geffrab = ObjectPoolerManager.Instance.effectHealingPooler.GetPooledObject();
-                            geffrab.transform.position = new Vector2(chelp[runt].gameObject.transform.position.x - 0.2f, chelp[runt].gameObject.transform.position.y);
-                            geffrab.GetComponent<EffectRabbit>().line = chelp[runt].gameObject.GetComponent<RabbitController>().line;
+                            geffrab.transform.position = new Vector2(chelp[i].gameObject.transform.position.x - 0.2f, chelp[i].gameObject.transform.position.y);
+                            geffrab.GetComponent<EffectRabbit>().line = chelp[i].gameObject.GetComponent<RabbitController>().line;
                             geffrab.SetActive(true);
                         }
                     }
@@ -441,12 +441,12 @@ public class RabbitController : MonoBehaviour {
 
                 case 10:
                     SoundController.instance.PlaySound(soundGame.gunShoot);
-                    GameObject gshammahershot = ObjectPoolerManager.Instance.bulletRabbitShamanPooler.GetPooledObject();
-                    gshammahershot.transform.position = pos;
-                    bulletRabbit = gshammahershot.GetComponent<BulletRabbit>();
+                    GameObject gshaman = ObjectPoolerManager.Instance.bulletRabbitShamanPooler.GetPooledObject();
+                    gshaman.transform.position = pos;
+                    bulletRabbit = gshaman.GetComponent<BulletRabbit>();
                     bulletRabbit.damage = damage;
                     bulletRabbit.line = line;
-                    gshammahershot.SetActive(true);
+                    gshaman.SetActive(true);
                     break;
             }
         }
@@ -1276,14 +1276,14 @@ public class RabbitController : MonoBehaviour {
                 break;
 
             case 2:
-                int chancegoingup = UnityEngine.Random.Range(1, 3);
-                if(chancegoingup == 1)
+                int directionFromLine2 = UnityEngine.Random.Range(1, 3);
+                if(directionFromLine2 == 1)
                 {
                     transform.position = new Vector2(transform.position.x - rand, transform.position.y + 0.9f);
                     line = 1;
                 }
 
-                if (chancegoingup == 2)
+                if (directionFromLine2 == 2)
                 {
                     transform.position = new Vector2(transform.position.x - rand, transform.position.y - 0.95f);
                     line = 3;
@@ -1291,14 +1291,14 @@ public class RabbitController : MonoBehaviour {
                 break;
 
             case 3:
-                int chancegoinguptofirst = UnityEngine.Random.Range(1, 3);
-                if (chancegoinguptofirst == 1)
+                int directionFromLine3 = UnityEngine.Random.Range(1, 3);
+                if (directionFromLine3 == 1)
                 {
                     transform.position = new Vector2(transform.position.x - rand, transform.position.y + 0.95f);
                     line = 2;
                 }
 
-                if (chancegoinguptofirst == 2)
+                if (directionFromLine3 == 2)
                 {
                     transform.position = new Vector2(transform.position.x - rand, transform.position.y - 1.05f);
                     line = 4;
@@ -1306,14 +1306,14 @@ public class RabbitController : MonoBehaviour {
                 break;
 
             case 4:
-                int chancegoinguptosecond = UnityEngine.Random.Range(1, 3);
-                if (chancegoinguptosecond == 1)
+                int directionFromLine4 = UnityEngine.Random.Range(1, 3);
+                if (directionFromLine4 == 1)
                 {
                     transform.position = new Vector2(transform.position.x - rand, transform.position.y + 1.05f);
                     line = 3;
                 }
 
-                if (chancegoinguptosecond == 2)
+                if (directionFromLine4 == 2)
                 {
                     transform.position = new Vector2(transform.position.x - rand, transform.position.y - 1.05f);
                     line = 5;
@@ -1455,20 +1455,20 @@ public class RabbitController : MonoBehaviour {
         if(hits.collider != null)
         {
             SoundController.instance.PlaySound(soundGame.lightningEffect);
-            Collider2D[] col = Physics2D.OverlapCircleAll(new Vector2(hits.collider.gameObject.transform.position.x - 0.9f, hits.collider.gameObject.transform.position.y), 1.25f, maskSpecial);
-            if (col.Length > 0)
+            Collider2D[] targets = Physics2D.OverlapCircleAll(new Vector2(hits.collider.gameObject.transform.position.x - 0.9f, hits.collider.gameObject.transform.position.y), 1.25f, maskSpecial);
+            if (targets.Length > 0)
             {
-                for (int i = 0; i < col.Length; i++)
+                for (int i = 0; i < targets.Length; i++)
                 {
                     // Bolts are 0.02 seconds apart and start 12 right and 15 up from each target,
                     // so they fall in at an angle.
                     yield return new WaitForSeconds(0.02f);
                     GameObject gwiz = ObjectPoolerManager.Instance.bulletRabbitWizardPooler.GetPooledObject();
                     bulletRabbitWizard = gwiz.GetComponent<BulletRabbitWizard>();
-                    gwiz.transform.position = new Vector2(col[i].gameObject.transform.position.x + 12f, col[i].gameObject.transform.position.y + 15f);
-                    bulletRabbitWizard.targetObject = col[i].gameObject.transform;
+                    gwiz.transform.position = new Vector2(targets[i].gameObject.transform.position.x + 12f, targets[i].gameObject.transform.position.y + 15f);
+                    bulletRabbitWizard.targetObject = targets[i].gameObject.transform;
                     // Each struck object must carry SlotUseCheck so the bolt takes its lane.
-                    bulletRabbitWizard.line = col[i].gameObject.GetComponent<SlotUseCheck>().line;
+                    bulletRabbitWizard.line = targets[i].gameObject.GetComponent<SlotUseCheck>().line;
                     bulletRabbitWizard.check = true;
                     gwiz.SetActive(true);
                 }
@@ -1611,7 +1611,7 @@ public class RabbitController : MonoBehaviour {
         // Counts the summon as a new enemy so that its own DisableGameObject decrement keeps the
         // wave counters balanced.
         GameController.gameController.enemyScore++;
-        GameController.gameController.enemyScoreText.text = (GameController.gameController.enemyScore + "/" + GameController.gameController.maxEnemyScore).ToString();
+        GameController.gameController.enemyScoreText.text = GameController.gameController.enemyScore + "/" + GameController.gameController.maxEnemyScore;
 
         if (!GameController.gameController.spawnall)
         {
@@ -1654,7 +1654,7 @@ public class RabbitController : MonoBehaviour {
         StartCoroutine(DisableGameObject());
         if (GameController.gameController.playerSTT == 1 && GameController.gameController.sortPlay == 1)
         {
-            coinTransform = this.transform.position;
+            coinPosition = this.transform.position;
             RandomCoin();
         }
     }
@@ -1704,7 +1704,7 @@ public class RabbitController : MonoBehaviour {
                     StartCoroutine(DisableGameObject());
                     if(GameController.gameController.playerSTT == 1 && GameController.gameController.sortPlay == 1)
                     {
-                        coinTransform = this.transform.position;
+                        coinPosition = this.transform.position;
                         RandomCoin();
                     }
                 }
@@ -1720,7 +1720,7 @@ public class RabbitController : MonoBehaviour {
 
                     if (GameController.gameController.playerSTT == 1 && GameController.gameController.sortPlay == 1)
                     {
-                        coinTransform = this.transform.position;
+                        coinPosition = this.transform.position;
                         RandomCoin();
                     }
                 }
@@ -1769,7 +1769,7 @@ public class RabbitController : MonoBehaviour {
         // allkillcount never reach zero.
         GameController.gameController.numberkill++;
         GameController.gameController.enemyScore--;
-        GameController.gameController.enemyScoreText.text = (GameController.gameController.enemyScore + " / " + GameController.gameController.maxEnemyScore).ToString();
+        GameController.gameController.enemyScoreText.text = GameController.gameController.enemyScore + " / " + GameController.gameController.maxEnemyScore;
 
         if (!GameController.gameController.spawnall)
         {
@@ -1814,11 +1814,10 @@ public class RabbitController : MonoBehaviour {
     void RandomCoin()
     {
         // Range(0, 10) with a match on 1 gives a 10% drop chance.
-        int chance = UnityEngine.Random.Range(0, 10);
-        if (chance == 1)
+        if (UnityEngine.Random.Range(0, 10) == 1)
         {
             GameObject gcoin = ObjectPoolerManager.Instance.coinPooler.GetPooledObject();
-            gcoin.transform.position = coinTransform;
+            gcoin.transform.position = coinPosition;
             gcoin.GetComponent<Coin>().line = line;
             gcoin.SetActive(true);
             SoundController.instance.PlaySound(soundGame.coin);
@@ -1871,7 +1870,7 @@ public class RabbitController : MonoBehaviour {
     {
         int fillAlpha = Shader.PropertyToID("_FillAlpha");
         int fillColor = Shader.PropertyToID("_FillColor");
-        for (int runt = 0; runt < 1; runt++)
+        for (int i = 0; i < 1; i++)
         {
             block.SetFloat(fillAlpha, 0.3f);
             block.SetColor(fillColor, Color.white);

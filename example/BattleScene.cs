@@ -262,7 +262,7 @@ public static class BattleScene
     }
 
     /// <summary>The lucky box: the box opens (start, mid, end), then shows the gift (LuckyGift) and its OK button; the
-    /// material pieces show in the win panel's row of the outcome (LuckySc.Win's lc 1 to 4).</summary>
+    /// material pieces show in the win panel's row of the outcome (LuckySc.Win's slot 1 to 4).</summary>
     static void LuckyBox(GameController gc, Transform ui)
     {
         var panel = Ui.Obj("LuckyBoxPanel", ui, false).transform;

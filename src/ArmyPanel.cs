@@ -55,7 +55,7 @@ public class ArmyPanel : MonoBehaviour {
     /// <summary>
     /// Upgrade success chance in percent, compared against Random.Range(0, 100) in UpGrade.
     /// </summary>
-    int cer;
+    int successChance;
     int ran;
     // Use this for initialization
     void OnEnable ()
@@ -276,20 +276,20 @@ public class ArmyPanel : MonoBehaviour {
         coinText.text = string.Empty + armys[current].price;
         skillpointText.text = string.Empty + PlayerPrefs.GetInt(DataString.SKILLPOINT);
         // Bronze 10%, silver 25%, and any other name, gold included, 50%. This overwrites the
-        // level-based cer set when the table opens.
+        // level-based successChance set when the table opens.
         if (nameMaterial == DataString.BRONZE)
         {
-            cer = 10;
+            successChance = 10;
         }
         else if(nameMaterial == DataString.SILVER)
         {
-            cer = 25;
+            successChance = 25;
         }
         else 
         {
-            cer = 50;
+            successChance = 50;
         }
-        currentcerText.text = string.Concat(cer, "%");
+        currentcerText.text = string.Concat(successChance, "%");
         if (PlayerPrefs.GetInt(armys[current].name + DataString.LEVEL) < 6)
         {
             // specialskillinfo is indexed by the next level, up to 6, so it needs at least 7
@@ -310,7 +310,7 @@ public class ArmyPanel : MonoBehaviour {
     }
     public void SelectMaterial(int _material)
     {
-        // Tutorial step 22 accepts only material 2. It keeps cer unchanged, so the 0 set at step
+        // Tutorial step 22 accepts only material 2. It keeps successChance unchanged, so the 0 set at step
         // 20 is shown.
         if (MenuController.tutcount == 22)
         {
@@ -322,8 +322,8 @@ public class ArmyPanel : MonoBehaviour {
                 selectMaterialImg.transform.position = materials[_material].transform.position;
                 MenuController.mc.DisableTut(10);
                 StartCoroutine(MenuController.mc.DisplayText(false, null, false, 11, "OKBtntutimg"));
-                // The tutorial upgrade at step 23 always succeeds and never reads cer.
-                currentcerText.text = string.Concat(cer, "%");
+                // The tutorial upgrade at step 23 always succeeds and never reads successChance.
+                currentcerText.text = string.Concat(successChance, "%");
             }
         }
         else
@@ -331,20 +331,20 @@ public class ArmyPanel : MonoBehaviour {
         {
             SoundController.instance.PlaySound(soundGame.buttonClick);
             // Indices 0, 1 and 2 match the bronze, silver and gold order of materials. Any other
-            // index keeps the previous cer and fails on materials[_material].
+            // index keeps the previous successChance and fails on materials[_material].
             if (_material == 0)
             {
-                cer = 10;
+                successChance = 10;
             }
             else if (_material == 1)
             {
-                cer = 25;
+                successChance = 25;
             }
             else if (_material == 2)
             {
-                cer = 50;
+                successChance = 50;
             }
-            currentcerText.text = string.Concat(cer, "%");
+            currentcerText.text = string.Concat(successChance, "%");
             nameMaterial = materials[_material].name;
             selectMaterialImg.transform.position = materials[_material].transform.position;
         }
@@ -400,9 +400,9 @@ public class ArmyPanel : MonoBehaviour {
                 {
                     SoundController.instance.PlaySound(soundGame.buttonClick);
                     ran = UnityEngine.Random.Range(0, 100);
-                    // Range(0, 100) gives 0 to 99, so success is cer out of 100, e.g. cer 10 gives
-                    // 10%.
-                    if (ran < cer)
+                    // Range(0, 100) gives 0 to 99, so success is successChance out of 100, e.g.
+                    // successChance 10 gives 10%.
+                    if (ran < successChance)
                     {
                         PlayerPrefs.SetInt(armys[current].name + DataString.LEVEL, PlayerPrefs.GetInt(armys[current].name + DataString.LEVEL) + 1);
                         MenuController.mc.DoAchievment("Power Up I", 1);
@@ -532,10 +532,10 @@ public class ArmyPanel : MonoBehaviour {
             if (MenuController.tutcount == 20)
             {
                 SoundController.instance.PlaySound(soundGame.buttonClick);
-                // Tutorial opens the table on gold with cer 0. DisplayUpgradeTable then shows
+                // Tutorial opens the table on gold with successChance 0. DisplayUpgradeTable then shows
                 // gold's 50%.
                 nameMaterial = DataString.GOLD;
-                cer = 0;
+                successChance = 0;
                 selectMaterialImg.transform.position = materials[2].transform.position;
                 for (int i = 0; i < displayArmysInUpgradeTable.Count; i++)
                 {
@@ -558,7 +558,7 @@ public class ArmyPanel : MonoBehaviour {
                 nameMaterial = DataString.BRONZE;
                 // Level × 10, e.g. 30 at level 3, but DisplayUpgradeTable called below replaces it
                 // with bronze's 10.
-                cer = PlayerPrefs.GetInt(armys[current].name + DataString.LEVEL)*10;
+                successChance = PlayerPrefs.GetInt(armys[current].name + DataString.LEVEL)*10;
                 selectMaterialImg.transform.position = materials[0].transform.position;
                 for (int i = 0; i < displayArmysInUpgradeTable.Count; i++)
                 {

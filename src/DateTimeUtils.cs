@@ -25,19 +25,17 @@ public class DateTimeUtils : MonoBehaviour {
 	public float GetDurationMinute(string key){
 		if (PlayerPrefs.GetString (key).Trim ().Length > 1) {
 			string[] date = GetPutDateTime (key).Split(new char[]{'#'});
-			DateTime dateVote = new DateTime (int.Parse(date[0]),int.Parse(date[1]),int.Parse(date[2]),int.Parse(date[3]),int.Parse(date[4]),int.Parse(date[5]));
-			TimeSpan i = dateVote - DateTime.Now;
-			double f = (double)(i.TotalSeconds);
-			return (float)f;
+			DateTime storedDate = new DateTime (int.Parse(date[0]),int.Parse(date[1]),int.Parse(date[2]),int.Parse(date[3]),int.Parse(date[4]),int.Parse(date[5]));
+			TimeSpan remaining = storedDate - DateTime.Now;
+			return (float)remaining.TotalSeconds;
 		} else {
-			DateTime dateVote = DateTime.Now;
-			TimeSpan i = dateVote-DateTime.Now;
-			double duration =(double)(i.TotalSeconds);
-			return (float)duration;
+			DateTime now = DateTime.Now;
+			TimeSpan remaining = now-DateTime.Now;
+			return (float)remaining.TotalSeconds;
 		}
 	}
 	public string GetStringDateTime(float duration){
-		TimeSpan timespan = TimeSpan.FromSeconds((double)duration);
+		TimeSpan timespan = TimeSpan.FromSeconds(duration);
 		string strday = string.Empty,strhour = string.Empty ,strminute = string.Empty, strsecond = string.Empty;
 		int second = timespan.Seconds, minute = timespan.Minutes, hour = timespan.Hours, day = timespan.Days;
 		if (day > 0) {
@@ -51,7 +49,6 @@ public class DateTimeUtils : MonoBehaviour {
 		if (minute == 0) {
 			strminute = ("00:");
 		}
-		string strduration = strday + strhour + strminute + strsecond ;
-		return strduration;
+		return strday + strhour + strminute + strsecond ;
 	}
 }

@@ -19,7 +19,7 @@ public class LuckyGift : MonoBehaviour
 
     private void OnEnable()
     {
-        StartCoroutine(LoadSkl());
+        StartCoroutine(PlayRewardAnimation());
     }
 
     private void Start()
@@ -27,7 +27,7 @@ public class LuckyGift : MonoBehaviour
         anmState = sklAnm.AnimationState;
     }
 
-    IEnumerator LoadSkl()
+    IEnumerator PlayRewardAnimation()
     {
         // OnEnable runs before Start on first activation, so waiting a frame lets Start set
         // anmState first.

@@ -46,7 +46,7 @@ public class LuckySc : MonoBehaviour
         // OnEnable precedes Start on first activation, so the state is fetched here for the
         // coroutine.
         amnState = sklGp.AnimationState;
-        StartCoroutine(LoadSkl());
+        StartCoroutine(PlayOpenBox());
     }
 
     private void Start()
@@ -54,7 +54,7 @@ public class LuckySc : MonoBehaviour
         amnState = sklGp.AnimationState;
     }
 
-    IEnumerator LoadSkl()
+    IEnumerator PlayOpenBox()
     {
         yield return new WaitForEndOfFrame();
         amnState.SetAnimation(0, start, false);
@@ -79,10 +79,10 @@ public class LuckySc : MonoBehaviour
         switch (GameController.gameController.luckyCheck)
         {
             case 1:
-                giftText.text = ("+ " + GameController.gameController.luckyCoin).ToString();
+                giftText.text = "+ " + GameController.gameController.luckyCoin;
                 break;
             case 3:
-                giftText.text = ("+ " + 5).ToString();
+                giftText.text = "+ 5";
                 break;
         }
         materialSprite.SetActive(true);
@@ -116,27 +116,27 @@ public class LuckySc : MonoBehaviour
         }
     }
     //材料 次数
-    public void Win(int number, int sort, int lc)
+    public void Win(int number, int sort, int slot)
     {
-        // lc picks slot 1 to 4 and sort its sprite; the text becomes "+ number", so 12 gives "+
-        // 12". An lc or sort out of range changes nothing.
-        print(number + ":" + sort + ":" + lc);
-        switch (lc)
+        // slot picks the row 1 to 4 and sort its sprite; the text becomes "+ number", so 12 gives "+
+        // 12". A slot or sort out of range changes nothing.
+        print(number + ":" + sort + ":" + slot);
+        switch (slot)
         {
             case 1:
                 switch (sort)
                 {
                     case 1:
                         m1.GetComponent<Image>().sprite = broze;
-                        t1.text = ("+ " + number).ToString();
+                        t1.text = "+ " + number;
                         break;
                     case 2:
                         m1.GetComponent<Image>().sprite = silver;
-                        t1.text = ("+ " + number).ToString();
+                        t1.text = "+ " + number;
                         break;
                     case 3:
                         m1.GetComponent<Image>().sprite = gold;
-                        t1.text = ("+ " + number).ToString();
+                        t1.text = "+ " + number;
                         break;
                 }
                 break;
@@ -146,15 +146,15 @@ public class LuckySc : MonoBehaviour
                 {
                     case 1:
                         m2.GetComponent<Image>().sprite = broze;
-                        t2.text = ("+ " + number).ToString();
+                        t2.text = "+ " + number;
                         break;
                     case 2:
                         m2.GetComponent<Image>().sprite = silver;
-                        t2.text = ("+ " + number).ToString();
+                        t2.text = "+ " + number;
                         break;
                     case 3:
                         m2.GetComponent<Image>().sprite = gold;
-                        t2.text = ("+ " + number).ToString();
+                        t2.text = "+ " + number;
                         break;
                 }
                 break;
@@ -164,15 +164,15 @@ public class LuckySc : MonoBehaviour
                 {
                     case 1:
                         m3.GetComponent<Image>().sprite = broze;
-                        t3.text = ("+ " + number).ToString();
+                        t3.text = "+ " + number;
                         break;
                     case 2:
                         m3.GetComponent<Image>().sprite = silver;
-                        t3.text = ("+ " + number).ToString();
+                        t3.text = "+ " + number;
                         break;
                     case 3:
                         m3.GetComponent<Image>().sprite = gold;
-                        t3.text = ("+ " + number).ToString();
+                        t3.text = "+ " + number;
                         break;
                 }
                 break;
@@ -182,15 +182,15 @@ public class LuckySc : MonoBehaviour
                 {
                     case 1:
                         m4.GetComponent<Image>().sprite = broze;
-                        t4.text = ("+ " + number).ToString();
+                        t4.text = "+ " + number;
                         break;
                     case 2:
                         m4.GetComponent<Image>().sprite = silver;
-                        t4.text = ("+ " + number).ToString();
+                        t4.text = "+ " + number;
                         break;
                     case 3:
                         m4.GetComponent<Image>().sprite = gold;
-                        t4.text = ("+ " + number).ToString();
+                        t4.text = "+ " + number;
                         break;
                 }
                 break;

@@ -14,13 +14,13 @@ public class Bullet : MonoBehaviour {
     public int line;
     public Rigidbody2D body;
 
-    int xcheck;
+    int hitCount;
     GameObject ef;
     RabbitController rabbitController;
     void OnEnable () {
         if (GameController.gameController != null && GameController.gameController.gs == GameController.GameState.play) {
             // Reset on each reuse from the pool so a recycled bullet can hit again.
-            xcheck = 0;
+            hitCount = 0;
             if (!col.isActiveAndEnabled) {
                 col.enabled = true;
             }
@@ -43,9 +43,9 @@ public class Bullet : MonoBehaviour {
 
     void OnTriggerEnter2D (Collider2D other) {
         if (other.tag == "Rabbit") {
-            // xcheck lets only the first rabbit trigger take effect if several arrive before the
+            // hitCount lets only the first rabbit trigger take effect if several arrive before the
             // deactivation applies.
-            if (xcheck == 0) {
+            if (hitCount == 0) {
                 rabbitController = other.gameObject.GetComponent<RabbitController>();
                 // 1, 2 and 3 pick the hit effect pool; 2 also applies slowlevel. Any other value
                 // deals no damage but still removes the bullet.
@@ -81,8 +81,8 @@ public class Bullet : MonoBehaviour {
                         break;
                 }
             }
-            xcheck++;
-            // The bullet is removed on any rabbit contact, even when xcheck was already above
+            hitCount++;
+            // The bullet is removed on any rabbit contact, even when hitCount was already above
             // zero.
             gameObject.SetActive(false);
         }

@@ -17,7 +17,7 @@ public class BulletRabbit : MonoBehaviour {
     public int line;
     TurtleController turtleController;
     EffectRabbit effectRabbit;
-    GameObject s1;
+    GameObject effect;
     void OnEnable () {
         if (GameController.gameController != null && GameController.gameController.gs == GameController.GameState.play) {
             myRenderer.sortingOrder = line;
@@ -37,11 +37,11 @@ public class BulletRabbit : MonoBehaviour {
             switch(sortBullet) {
                 case 1:
                     body.velocity = new Vector2 (0, 0);
-                    s1 = ObjectPoolerManager.Instance.effectBulletPooler.GetPooledObject();
+                    effect = ObjectPoolerManager.Instance.effectBulletPooler.GetPooledObject();
                     // The effect reads line when enabled, so it is set before SetActive.
-                    s1.GetComponent<EffectRabbit>().line = line;
-                    s1.transform.position = new Vector2(transform.position.x - 0.1f, transform.position.y);
-                    s1.SetActive(true);
+                    effect.GetComponent<EffectRabbit>().line = line;
+                    effect.transform.position = new Vector2(transform.position.x - 0.1f, transform.position.y);
+                    effect.SetActive(true);
                     HideImage();
                     turtleController = other.gameObject.GetComponent<TurtleController>();
                     turtleController.Shocked();
@@ -49,13 +49,13 @@ public class BulletRabbit : MonoBehaviour {
                     gameObject.SetActive(false);
                     break;
                 case 2:
-                    s1 = ObjectPoolerManager.Instance.effectBulletPoisonPooler.GetPooledObject();
-                    effectRabbit =  s1.GetComponent<EffectRabbit>();
+                    effect = ObjectPoolerManager.Instance.effectBulletPoisonPooler.GetPooledObject();
+                    effectRabbit =  effect.GetComponent<EffectRabbit>();
                     effectRabbit.damage = damage;
                     effectRabbit.targetObject =  other.gameObject;
                     effectRabbit.line = line;
-                    s1.transform.position = new Vector2(transform.position.x - 0.15f, transform.position.y);
-                    s1.SetActive(true);
+                    effect.transform.position = new Vector2(transform.position.x - 0.15f, transform.position.y);
+                    effect.SetActive(true);
                     body.velocity = new Vector2 (0, 0);
                     HideImage();
                     gameObject.SetActive(false);

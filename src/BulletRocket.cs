@@ -21,14 +21,14 @@ public class BulletRocket : MonoBehaviour {
     public Collider2D col;
     public Rigidbody2D body;
     bool check;
-    int xcheck;
+    int hitCount;
     RabbitController rabbitController;
     void OnEnable () {
         if (GameController.gameController != null && GameController.gameController.gs == GameController.GameState.play) {
             transform.position = new Vector3(transform.position.x, transform.position.y, GameController.gameController.rightPoint.position.x*(-0.01f));
             myRenderer.sortingOrder = line;
             check = true;
-            xcheck = 0;
+            hitCount = 0;
             // Type 2 keeps its collider on while moving into place; 1 and 3 only turn it on once
             // they arrive.
             switch (sortBullet) {
@@ -100,21 +100,19 @@ public class BulletRocket : MonoBehaviour {
         target = tar;
     } 
     void OnTriggerEnter2D (Collider2D other) {
-        if (other.tag == "Rabbit" && xcheck == 0) {
-            xcheck++;
+        if (other.tag == "Rabbit" && hitCount == 0) {
+            hitCount++;
             rabbitController = other.gameObject.GetComponent<RabbitController>();
             // Levels 3 to 5 stun for 2 seconds with a 45 in 100 chance; level 6 for 3 seconds at
             // 55 in 100; other levels never stun.
             if (level >= 3 && level <6) {
-                int rand = Random.Range(0, 100);
-                if (rand < 45) {
+                if (Random.Range(0, 100) < 45) {
                     rabbitController.stun = 2;
                     rabbitController.CheckStatus(2f, true);
                 }
             }
             if (level == 6) {
-                int rand = Random.Range(0, 100);
-                if (rand < 55) {
+                if (Random.Range(0, 100) < 55) {
                     rabbitController.stun = 2;
                     rabbitController.CheckStatus(3f, true);
                 }

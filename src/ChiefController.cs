@@ -44,7 +44,7 @@ public class ChiefController : MonoBehaviour
 
     RabbitController rabbitController;
 
-    GameObject s14;
+    GameObject hitEffect;
 
     //Shader
     int fillAlpha;
@@ -69,7 +69,7 @@ public class ChiefController : MonoBehaviour
 
     SkillControl skillControl;
 
-    GameObject s2;
+    GameObject skillEffect;
 
     SkillNameEffect skillNameEffect;
 
@@ -205,10 +205,10 @@ public class ChiefController : MonoBehaviour
                 // Every collider in mask must carry a RabbitController, because the result is used
                 // without a check.
                 rabbitController = hit1[i].collider.gameObject.GetComponent<RabbitController>();
-                s14 = ObjectPoolerManager.Instance.effectChiefPooler.GetPooledObject();
-                s14.GetComponent<EffectTime>().line = rabbitController.line;
-                s14.transform.position = new Vector2(hit1[i].transform.position.x, hit1[i].transform.position.y + 1);
-                s14.SetActive(true);
+                hitEffect = ObjectPoolerManager.Instance.effectChiefPooler.GetPooledObject();
+                hitEffect.GetComponent<EffectTime>().line = rabbitController.line;
+                hitEffect.transform.position = new Vector2(hit1[i].transform.position.x, hit1[i].transform.position.y + 1);
+                hitEffect.SetActive(true);
                 rabbitController.Shocked();
                 rabbitController.addRabbitHealth(normalDamage);
             }
@@ -221,10 +221,10 @@ public class ChiefController : MonoBehaviour
             for (int i = 0; i < hit2.Length; i++)
             {
                 rabbitController = hit2[i].collider.gameObject.GetComponent<RabbitController>();
-                s14 = ObjectPoolerManager.Instance.effectChiefPooler.GetPooledObject();
-                s14.GetComponent<EffectTime>().line = rabbitController.line;
-                s14.transform.position = new Vector2(hit2[i].transform.position.x, hit2[i].transform.position.y + 1);
-                s14.SetActive(true);
+                hitEffect = ObjectPoolerManager.Instance.effectChiefPooler.GetPooledObject();
+                hitEffect.GetComponent<EffectTime>().line = rabbitController.line;
+                hitEffect.transform.position = new Vector2(hit2[i].transform.position.x, hit2[i].transform.position.y + 1);
+                hitEffect.SetActive(true);
                 rabbitController.Shocked();
                 rabbitController.addRabbitHealth(normalDamage);
             }
@@ -237,10 +237,10 @@ public class ChiefController : MonoBehaviour
             for (int i = 0; i < hit3.Length; i++)
             {
                 rabbitController = hit3[i].collider.gameObject.GetComponent<RabbitController>();
-                s14 = ObjectPoolerManager.Instance.effectChiefPooler.GetPooledObject();
-                s14.GetComponent<EffectTime>().line = rabbitController.line;
-                s14.transform.position = new Vector2(hit3[i].transform.position.x, hit3[i].transform.position.y + 1);
-                s14.SetActive(true);
+                hitEffect = ObjectPoolerManager.Instance.effectChiefPooler.GetPooledObject();
+                hitEffect.GetComponent<EffectTime>().line = rabbitController.line;
+                hitEffect.transform.position = new Vector2(hit3[i].transform.position.x, hit3[i].transform.position.y + 1);
+                hitEffect.SetActive(true);
                 rabbitController.Shocked();
                 rabbitController.addRabbitHealth(normalDamage);
             }
@@ -253,10 +253,10 @@ public class ChiefController : MonoBehaviour
             for (int i = 0; i < hit4.Length; i++)
             {
                 rabbitController = hit4[i].collider.gameObject.GetComponent<RabbitController>();
-                s14 = ObjectPoolerManager.Instance.effectChiefPooler.GetPooledObject();
-                s14.GetComponent<EffectTime>().line = rabbitController.line;
-                s14.transform.position = new Vector2(hit4[i].transform.position.x, hit4[i].transform.position.y + 1);
-                s14.SetActive(true);
+                hitEffect = ObjectPoolerManager.Instance.effectChiefPooler.GetPooledObject();
+                hitEffect.GetComponent<EffectTime>().line = rabbitController.line;
+                hitEffect.transform.position = new Vector2(hit4[i].transform.position.x, hit4[i].transform.position.y + 1);
+                hitEffect.SetActive(true);
                 rabbitController.Shocked();
                 rabbitController.addRabbitHealth(normalDamage);
             }
@@ -269,10 +269,10 @@ public class ChiefController : MonoBehaviour
             for (int i = 0; i < hit5.Length; i++)
             {
                 rabbitController = hit5[i].collider.gameObject.GetComponent<RabbitController>();
-                s14 = ObjectPoolerManager.Instance.effectChiefPooler.GetPooledObject();
-                s14.GetComponent<EffectTime>().line = rabbitController.line;
-                s14.transform.position = new Vector2(hit5[i].transform.position.x, hit5[i].transform.position.y + 1);
-                s14.SetActive(true);
+                hitEffect = ObjectPoolerManager.Instance.effectChiefPooler.GetPooledObject();
+                hitEffect.GetComponent<EffectTime>().line = rabbitController.line;
+                hitEffect.transform.position = new Vector2(hit5[i].transform.position.x, hit5[i].transform.position.y + 1);
+                hitEffect.SetActive(true);
                 rabbitController.Shocked();
                 rabbitController.addRabbitHealth(normalDamage);
             }
@@ -322,9 +322,9 @@ public class ChiefController : MonoBehaviour
                 for (int i = 0; i < GameController.gameController.slots.Count; i++)
                 {
                     yield return new WaitForSeconds(0.01f);
-                    s2 = ObjectPoolerManager.Instance.fireballPooler.GetPooledObject();
-                    s2.GetComponent<SkillControl>().FireBall(new Vector2(GameController.gameController.slots[i].transform.position.x - 7, GameController.gameController.slots[i].transform.position.y + 7), GameController.gameController.slots[i].transform.position, GameController.gameController.slots[i].GetComponent<SlotUseCheck>().line, true);
-                    s2.SetActive(true);
+                    skillEffect = ObjectPoolerManager.Instance.fireballPooler.GetPooledObject();
+                    skillEffect.GetComponent<SkillControl>().FireBall(new Vector2(GameController.gameController.slots[i].transform.position.x - 7, GameController.gameController.slots[i].transform.position.y + 7), GameController.gameController.slots[i].transform.position, GameController.gameController.slots[i].GetComponent<SlotUseCheck>().line, true);
+                    skillEffect.SetActive(true);
                 }
                 break;
 
@@ -333,9 +333,9 @@ public class ChiefController : MonoBehaviour
 
                 SoundController.instance.PlaySound(soundGame.freezeSkill);
 
-                s2 = ObjectPoolerManager.Instance.freezePooler.GetPooledObject();
-                s2.transform.position = new Vector2(0, 0);
-                s2.SetActive(true);
+                skillEffect = ObjectPoolerManager.Instance.freezePooler.GetPooledObject();
+                skillEffect.transform.position = new Vector2(0, 0);
+                skillEffect.SetActive(true);
 
                 break;
 
@@ -344,19 +344,19 @@ public class ChiefController : MonoBehaviour
 
                 SoundController.instance.PlaySound(soundGame.tornadoskill);
 
-                s2 = ObjectPoolerManager.Instance.tornadoPooler.GetPooledObject();
-                s2.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 0.5f, GameController.gameController.leftPoint.position.y + 1.85f);
+                skillEffect = ObjectPoolerManager.Instance.tornadoPooler.GetPooledObject();
+                skillEffect.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 0.5f, GameController.gameController.leftPoint.position.y + 1.85f);
                 // Tornado is only ever spawned on lane 1, the top lane.
-                s2.GetComponent<EffectTime>().line = 1;
-                s2.SetActive(true);
+                skillEffect.GetComponent<EffectTime>().line = 1;
+                skillEffect.SetActive(true);
                 break;
 
             case 4:
                 yield return new WaitForEndOfFrame();
 
-                s2 = ObjectPoolerManager.Instance.poisonPooler.GetPooledObject();
-                s2.transform.position = new Vector2(0, 0);
-                s2.SetActive(true);
+                skillEffect = ObjectPoolerManager.Instance.poisonPooler.GetPooledObject();
+                skillEffect.transform.position = new Vector2(0, 0);
+                skillEffect.SetActive(true);
                 break;
 
             case 5:
@@ -364,9 +364,9 @@ public class ChiefController : MonoBehaviour
 
                 SoundController.instance.PlaySound(soundGame.giantEffect);
 
-                s2 = ObjectPoolerManager.Instance.dragonTailPooler.GetPooledObject();
-                s2.transform.position = new Vector2(0, 0);
-                s2.SetActive(true);
+                skillEffect = ObjectPoolerManager.Instance.dragonTailPooler.GetPooledObject();
+                skillEffect.transform.position = new Vector2(0, 0);
+                skillEffect.SetActive(true);
                 break;
 
             case 6:
@@ -376,38 +376,38 @@ public class ChiefController : MonoBehaviour
 
                 // Push-out fires down all five lanes in order, 0.2 s apart. The x offsets shift
                 // 0.25 per lane to follow the slanted lane layout.
-                s2 = ObjectPoolerManager.Instance.pushoutPooler.GetPooledObject();
-                s2.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 0.5f, GameController.gameController.leftPoint.position.y + 1.85f);
-                s2.GetComponent<EffectTime>().line = 1;
-                s2.SetActive(true);
+                skillEffect = ObjectPoolerManager.Instance.pushoutPooler.GetPooledObject();
+                skillEffect.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 0.5f, GameController.gameController.leftPoint.position.y + 1.85f);
+                skillEffect.GetComponent<EffectTime>().line = 1;
+                skillEffect.SetActive(true);
 
                 yield return new WaitForSeconds(0.2f);
 
-                s2 = ObjectPoolerManager.Instance.pushoutPooler.GetPooledObject();
-                s2.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 0.75f, GameController.gameController.leftPoint.position.y + 0.95f);
-                s2.GetComponent<EffectTime>().line = 2;
-                s2.SetActive(true);
+                skillEffect = ObjectPoolerManager.Instance.pushoutPooler.GetPooledObject();
+                skillEffect.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 0.75f, GameController.gameController.leftPoint.position.y + 0.95f);
+                skillEffect.GetComponent<EffectTime>().line = 2;
+                skillEffect.SetActive(true);
 
                 yield return new WaitForSeconds(0.2f);
 
-                s2 = ObjectPoolerManager.Instance.pushoutPooler.GetPooledObject();
-                s2.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 1, GameController.gameController.leftPoint.position.y);
-                s2.GetComponent<EffectTime>().line = 3;
-                s2.SetActive(true);
+                skillEffect = ObjectPoolerManager.Instance.pushoutPooler.GetPooledObject();
+                skillEffect.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 1, GameController.gameController.leftPoint.position.y);
+                skillEffect.GetComponent<EffectTime>().line = 3;
+                skillEffect.SetActive(true);
 
                 yield return new WaitForSeconds(0.2f);
 
-                s2 = ObjectPoolerManager.Instance.pushoutPooler.GetPooledObject();
-                s2.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 1.25f, GameController.gameController.leftPoint.position.y - 1.05f);
-                s2.GetComponent<EffectTime>().line = 4;
-                s2.SetActive(true);
+                skillEffect = ObjectPoolerManager.Instance.pushoutPooler.GetPooledObject();
+                skillEffect.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 1.25f, GameController.gameController.leftPoint.position.y - 1.05f);
+                skillEffect.GetComponent<EffectTime>().line = 4;
+                skillEffect.SetActive(true);
 
                 yield return new WaitForSeconds(0.2f);
 
-                s2 = ObjectPoolerManager.Instance.pushoutPooler.GetPooledObject();
-                s2.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 1.5f, GameController.gameController.leftPoint.position.y - 2.1f);
-                s2.GetComponent<EffectTime>().line = 5;
-                s2.SetActive(true);
+                skillEffect = ObjectPoolerManager.Instance.pushoutPooler.GetPooledObject();
+                skillEffect.transform.position = new Vector2(GameController.gameController.leftPoint.position.x - 1.5f, GameController.gameController.leftPoint.position.y - 2.1f);
+                skillEffect.GetComponent<EffectTime>().line = 5;
+                skillEffect.SetActive(true);
                 break;
         }
     }

@@ -33,7 +33,7 @@ public class ChooseSlotButton : MonoBehaviour
 
     public int sttSkill;
 
-    float maxtimeReCharge;
+    float timeLeftReCharge;
 
     TurtleController tc;
 
@@ -133,9 +133,9 @@ public class ChooseSlotButton : MonoBehaviour
                         DisableCollision();
                         // The countdown starts from whatever value SetTime last set. fillAmount
                         // goes from 1 down to 0. For example, 15 s left of 30 gives 0.5.
-                        maxtimeReCharge -= Time.deltaTime;
-                        img.fillAmount = maxtimeReCharge / timeReCharge;
-                        if (maxtimeReCharge <= 0) check = 0;
+                        timeLeftReCharge -= Time.deltaTime;
+                        img.fillAmount = timeLeftReCharge / timeReCharge;
+                        if (timeLeftReCharge <= 0) check = 0;
                         break;
 
                 }
@@ -184,9 +184,9 @@ public class ChooseSlotButton : MonoBehaviour
                         break;
                     case 1:
                         DisableCollision();
-                        maxtimeReCharge -= Time.deltaTime;
-                        img.fillAmount = maxtimeReCharge / timeReCharge;
-                        if (maxtimeReCharge <= 0) check = 0;
+                        timeLeftReCharge -= Time.deltaTime;
+                        img.fillAmount = timeLeftReCharge / timeReCharge;
+                        if (timeLeftReCharge <= 0) check = 0;
                         break;
                 }
 
@@ -224,6 +224,6 @@ public class ChooseSlotButton : MonoBehaviour
     /// </summary>
     public void SetTime()
     {
-        maxtimeReCharge = timeReCharge;
+        timeLeftReCharge = timeReCharge;
     }
 }

@@ -5,10 +5,10 @@ public class DestroyUnit : MonoBehaviour {
 	public Animator anim;
 	
 	void OnEnable () {
-		StartCoroutine (destroy ());
+		StartCoroutine (DisableAfterAnimation ());
 	}
 
-	IEnumerator destroy(){
+	IEnumerator DisableAfterAnimation(){
 		if (anim != null) {
 			yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length);
 			this.gameObject.SetActive(false);

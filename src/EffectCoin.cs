@@ -6,14 +6,14 @@ using UnityEngine;
 /// </summary>
 public class EffectCoin : MonoBehaviour
 {
-    Vector2 fn;
+    Vector2 target;
 
     bool check;
 
     void OnEnable()
     {
         check = false;
-        fn = new Vector2(transform.position.x + 0.5f, transform.position.y + 1f);
+        target = new Vector2(transform.position.x + 0.5f, transform.position.y + 1f);
 
         check = true;
 
@@ -26,9 +26,9 @@ public class EffectCoin : MonoBehaviour
         {
             // The step is a fixed fraction per frame, so the speed depends on frame rate and slows
             // near the target.
-            transform.position = Vector2.Lerp(transform.position, fn, 0.025f);
+            transform.position = Vector2.Lerp(transform.position, target, 0.025f);
 
-            if (fn.y - transform.position.y <= 0.5f)
+            if (target.y - transform.position.y <= 0.5f)
             {
                 check = false;
                 gameObject.SetActive(false);

@@ -99,7 +99,7 @@ public class EffectTime : MonoBehaviour
                 renderer.sortingOrder = 1;
                 col.enabled = true;
                 // The value 1 starts the path in Update. The default of 0 leaves the beam still.
-                tor = 1;
+                pathLeg = 1;
                 break;
 
             // move up beam
@@ -194,7 +194,7 @@ public class EffectTime : MonoBehaviour
             }
         }
     }
-    int tor = 0;
+    int pathLeg = 0;
     Vector2 target;
 
     void Update()
@@ -216,7 +216,7 @@ public class EffectTime : MonoBehaviour
                 // one before and is pushed further out on both sides, from +1.5 to +2 on the right
                 // and from -0.75 to -1.5 on the left. MoveTowards takes speed per frame, not per
                 // second.
-                switch (tor)
+                switch (pathLeg)
                 {
                     case 1:
                         target = new Vector2(GameController.gameController.rightPoint.position.x + 1.5f, GameController.gameController.rightPoint.position.y + 1.85f);
@@ -227,7 +227,7 @@ public class EffectTime : MonoBehaviour
                         {
                             line = 2;
                             renderer.sortingOrder = line;
-                            tor = 2;
+                            pathLeg = 2;
                         }
                         break;
                     case 2:
@@ -235,7 +235,7 @@ public class EffectTime : MonoBehaviour
                         transform.position = Vector2.MoveTowards(transform.position, target, speed / 2);
                         if (transform.position.y - target.y < 0.1f)
                         {
-                            tor = 3;
+                            pathLeg = 3;
                         }
                         break;
                     case 3:
@@ -245,7 +245,7 @@ public class EffectTime : MonoBehaviour
                         {
                             line = 3;
                             renderer.sortingOrder = line;
-                            tor = 4;
+                            pathLeg = 4;
                         }
                         break;
                     case 4:
@@ -253,7 +253,7 @@ public class EffectTime : MonoBehaviour
                         transform.position = Vector2.MoveTowards(transform.position, target, speed / 2);
                         if (transform.position.y - target.y < 0.1f)
                         {
-                            tor = 5;
+                            pathLeg = 5;
                         }
                         break;
                     case 5:
@@ -263,7 +263,7 @@ public class EffectTime : MonoBehaviour
                         {
                             line = 4;
                             renderer.sortingOrder = line;
-                            tor = 6;
+                            pathLeg = 6;
                         }
                         break;
 
@@ -272,7 +272,7 @@ public class EffectTime : MonoBehaviour
                         transform.position = Vector2.MoveTowards(transform.position, target, speed / 2);
                         if (transform.position.y - target.y < 0.1f)
                         {
-                            tor = 7;
+                            pathLeg = 7;
                         }
                         break;
                     case 7:
@@ -282,7 +282,7 @@ public class EffectTime : MonoBehaviour
                         {
                             line = 5;
                             renderer.sortingOrder = line;
-                            tor = 8;
+                            pathLeg = 8;
                         }
                         break;
 
@@ -291,7 +291,7 @@ public class EffectTime : MonoBehaviour
                         transform.position = Vector2.MoveTowards(transform.position, target, speed / 2);
                         if (transform.position.y - target.y < 0.1f)
                         {
-                            tor = 9;
+                            pathLeg = 9;
                         }
                         break;
                     case 9:
@@ -299,9 +299,9 @@ public class EffectTime : MonoBehaviour
                         transform.position = Vector2.MoveTowards(transform.position, target, speed);
                         if (target.x - transform.position.x < 0.1f)
                         {
-                            tor = 10;
+                            pathLeg = 10;
                             // Stage 10 is never handled, so the path cannot restart unless
-                            // something sets tor to 1 again.
+                            // something sets pathLeg to 1 again.
                             gameObject.SetActive(false);
                         }
                         break;
@@ -425,8 +425,7 @@ public class EffectTime : MonoBehaviour
                     rabbitController.Shocked();
                     // Random.Range with ints excludes the maximum, so 0 comes up 1 time in 5 and
                     // applies the fixed 500 in place of damage.
-                    int mul = Random.Range(0, 5);
-                    if (mul == 0)
+                    if (Random.Range(0, 5) == 0)
                     {
                         rabbitController.addRabbitHealth(500);
                     }

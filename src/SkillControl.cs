@@ -108,12 +108,12 @@ public class SkillControl : MonoBehaviour {
 					this.rabbitController.CheckStatus(5f, false);
 					break;
 				case 4:
-					GameObject poisonSkill = ObjectPoolerManager.Instance.effectPoisonPooler.GetPooledObject();
-					this.poisonSkill = poisonSkill.GetComponent<PoisonSkill>();
+					GameObject poisonEffect = ObjectPoolerManager.Instance.effectPoisonPooler.GetPooledObject();
+					this.poisonSkill = poisonEffect.GetComponent<PoisonSkill>();
 					this.poisonSkill.rabbitTarget = other.gameObject;
 					this.poisonSkill.line = other.gameObject.GetComponent<RabbitController>().line;
-					poisonSkill.transform.position = other.gameObject.transform.position;
-					poisonSkill.SetActive(true);
+					poisonEffect.transform.position = other.gameObject.transform.position;
+					poisonEffect.SetActive(true);
 					break;
 				case 5:
 					GameObject effectDragonTail = ObjectPoolerManager.Instance.effectDragonTailPooler.GetPooledObject();

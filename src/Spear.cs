@@ -11,7 +11,7 @@ public class Spear : MonoBehaviour {
 	public GameObject rabbit;
 	RabbitController rabbitController;
 	Vector3 v_diff;
-	float atan2;
+	float angle;
 	[HideInInspector]
 	public Transform tns;
 	public int sort;
@@ -24,9 +24,9 @@ public class Spear : MonoBehaviour {
 	}
 	void Update () {
 		// The angle comes from the velocity, so the spear faces the way it flies.
-		v_diff = (Vector3)rid.velocity * 10;
-		atan2 = Mathf.Atan2 (v_diff.y, v_diff.x);
-		this.transform.rotation = Quaternion.Euler (0, 0, atan2 * Mathf.Rad2Deg);
+		v_diff = rid.velocity * 10;
+		angle = Mathf.Atan2 (v_diff.y, v_diff.x);
+		this.transform.rotation = Quaternion.Euler (0, 0, angle * Mathf.Rad2Deg);
 		// check marks that the spear has risen more than 0.25 above the target; only then does
 		// falling below 0.1 end the flight, so launch height never triggers it.
 		if (!check) {

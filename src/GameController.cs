@@ -142,7 +142,7 @@ public class GameController : MonoBehaviour
     [HideInInspector]
     public int sortPlay;//mode playnormal
 
-    private bool ps;
+    private bool paused;
     public AudioSource auS;
 
     public List<GameObject> itemUsed;
@@ -218,7 +218,7 @@ public class GameController : MonoBehaviour
         lose = false;
         win = false;
         stop = false;
-        ps = false;
+        paused = false;
         
         // Tutorial setup: full 200 energy, a 4-enemy score and tower level 0. At level 0 energy
         // does not regenerate until the upgrade step.
@@ -1123,13 +1123,13 @@ public class GameController : MonoBehaviour
         }
     }
     /// <summary>
-    /// Input runs only while the round is neither over (stop) nor paused (ps). serialChooseCheck is
+    /// Input runs only while the round is neither over (stop) nor paused. serialChooseCheck is
     /// 0 with nothing picked and 1 while a unit or the shovel is held. Press selects or fires;
     /// release places or removes.
     /// </summary>
     void Update()
     {
-        if (!stop && !ps)
+        if (!stop && !paused)
         {
             if (Input.GetMouseButtonDown(0))
             {
@@ -2203,12 +2203,12 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// ps blocks input and end checks in Update. One pause in five also shows a full-screen ad.
+    /// paused blocks input and end checks in Update. One pause in five also shows a full-screen ad.
     /// </summary>
     public void ButtonPause()
     {
         Time.timeScale = 0;
-        ps = true;
+        paused = true;
         if (pickObject.activeInHierarchy)
         {
             pickObject.SetActive(false);
@@ -2224,7 +2224,7 @@ public class GameController : MonoBehaviour
     public void ButtonResume()
     {
         panelPause.SetActive(false);
-        ps = false;
+        paused = false;
         Time.timeScale = 1;
         SoundController.instance.PlaySound(soundGame.buttonClick);
     }

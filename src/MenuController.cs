@@ -616,7 +616,6 @@ public class MenuController : MonoBehaviour
     public static bool havedailygift;
     public static bool activeDailyGift;
     static bool instanceBegin;
-    static Dictionary<string, int> gp;
     public void Info()
     {
         if (tutcount >= 100)
